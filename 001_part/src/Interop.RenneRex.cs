@@ -244,6 +244,22 @@ namespace RenneRex
     }
 
 
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    [System.Runtime.InteropServices.GuidAttribute("FADFD2F8-E0A3-4064-B55C-38CDB0F6E31E")]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(SerielleClass))]
+    public interface Serielle : ISerielle, _IZenvoriaCommEvents_Event
+    {
+    }
+
+
+    [System.Runtime.InteropServices.ComEventInterfaceAttribute(typeof(_IZenvoriaCommEvents), typeof(_IZenvoriaCommEvents_EventProvider))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public interface _IZenvoriaCommEvents_Event
+    {
+    }
+
+
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     public sealed class _IZenvoriaCommEvents_SinkHelper : _IZenvoriaCommEvents

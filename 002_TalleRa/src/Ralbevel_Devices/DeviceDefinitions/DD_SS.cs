@@ -2,10 +2,8 @@ using System;
 
 using System.Net.Sockets;
 
-using MBusIf;
 using System.Windows;
 
-using TalleRa.Types;
 using TalleRa.ES_Device_Communication;
 using TalleRa.WMBus;
 using TalleRa.WMBus.Hardware;

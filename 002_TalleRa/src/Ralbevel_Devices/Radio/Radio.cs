@@ -1,5 +1,5 @@
 using System;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_RADIO;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_RADIO;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Functions;
@@ -308,7 +308,7 @@ namespace TalleRa.Ralbevel_Devices.Radio
 						case WRITERADIOCONFIG2:
 							if (e.Equals("E5"))
 							{
-								On_eDeviceDataReceived(sender, this.STEP, new byte[2] { (byte)currentStep, (byte)(endStep - 1) });
+								On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)currentStep, (byte)(endStep - 1) });
                                 this.currentStep++;
                                 if(this.currentStep< this.endStep)
                                 {
@@ -326,7 +326,7 @@ namespace TalleRa.Ralbevel_Devices.Radio
 						case WRITERADIOCONFIG1:
 							if (e.Equals("E5"))
 							{
-                                On_eDeviceDataReceived(sender, this.STEP, new byte[2] { (byte)(currentStep+3), (byte)(endStep+3 - 1) });
+                                On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)(currentStep+3), (byte)(endStep+3 - 1) });
                                 this.currentStep++;
                                 if(this.currentStep < this.endStep)
                                 {
@@ -721,7 +721,7 @@ namespace TalleRa.Ralbevel_Devices.Radio
 				{
 					case WRITERADIOCONFIG2:
 
-						On_eDeviceDataReceived(sender, this.STEP, new byte[2] { (byte)(currentStep-1), (byte)(endStep-1) }); 
+						On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)(currentStep-1), (byte)(endStep-1) }); 
 
 						this.tiRetry.Enabled = true;
 						WriteRadioConfig2_Step(this.adress, this.radioconfig, this.currentStep); 

@@ -6,8 +6,8 @@ namespace TalleRa.Ralbevel_Devices
     using TalleRa.ES_Device_Communication;
     using TalleRa.Functions;
     using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-    using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
-	using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_SS2U_MID;
+    using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+	using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_SS2U_MID;
 	using System.Collections.Generic;
     #endregion
 
@@ -724,7 +724,7 @@ namespace TalleRa.Ralbevel_Devices
         /// <returns>monthvalues units added monthvaluestructure</returns>
         private MonthValues ReadMonthValues_PutInCurrentUnits_handleanswer(byte[] data, MonthValues monthvalues, int state)
         {
-            SetupLists setuplist = new SetupLists();
+            DD_SS2U_MID.SetupLists setuplist = new DD_SS2U_MID.SetupLists();
             if (state == 0)
             {
                 int iOffset = 0;

@@ -1,6 +1,5 @@
 using System;
 using TalleRa.ES_Device_Communication;
-using TalleRa.util;
 using System.Threading;
 
 namespace TalleRa.WMBus.Hardware

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using TalleRa.Functions;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_FAMMod;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_FAMMod;
 using TalleRa.ES_Device_Communication;
 
 namespace TalleRa.Ralbevel_Devices
@@ -106,7 +106,7 @@ namespace TalleRa.Ralbevel_Devices
                                     {
                                         this.paramlog = ReadParamLog_handleanswer(data, paramlog, 0, 5);
 
-                                        this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 1, 1 });
+                                        this.On_eDeviceDataReceived(sender, STEP, new byte[] { 1, 1 });
 
                                         this.ReadParamLog2(adress);
                                         break;
@@ -114,7 +114,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READPARAMLOG_2:
                                     {
                                         this.paramlog = ReadParamLog_handleanswer(data, paramlog, 5, 10);
-                                        this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 2, 2 });
+                                        this.On_eDeviceDataReceived(sender, STEP, new byte[] { 2, 2 });
                                         this.On_eDeviceDataReceived(this, this.communicationState, this.paramlog);
                                         break;
                                     }
@@ -136,25 +136,25 @@ namespace TalleRa.Ralbevel_Devices
                             {
                                 case READMONTHVALUESTELEGRAM_1:
                                     monthvalues = this.ReadMonthValuesTelegram_handleanswer(data, monthvalues, 0);
-                                    this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 1, 4 });
+                                    this.On_eDeviceDataReceived(sender, STEP, new byte[] { 1, 4 });
                                     this.tiRetry.Enabled = true;
                                     this.ReadMonthValuesTelegram2(this.adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_2:
                                     monthvalues = this.ReadMonthValuesTelegram_handleanswer(data, monthvalues, 1);
-                                    this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 2, 4 });
+                                    this.On_eDeviceDataReceived(sender, STEP, new byte[] { 2, 4 });
                                     this.tiRetry.Enabled = true;
                                     this.ReadMonthValuesTelegram3(this.adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_3:
                                     monthvalues = this.ReadMonthValuesTelegram_handleanswer(data, monthvalues, 2);
-                                    this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 3, 4 });
+                                    this.On_eDeviceDataReceived(sender, STEP, new byte[] { 3, 4 });
                                     this.tiRetry.Enabled = true;
                                     this.ReadMonthValuesTelegram4(this.adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_4:
                                     monthvalues = this.ReadMonthValuesTelegram_handleanswer(data, monthvalues, 3);
-                                    this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { 4, 4 });
+                                    this.On_eDeviceDataReceived(sender, STEP, new byte[] { 4, 4 });
 
 
                                     this.On_eDeviceDataReceived(sender, this.communicationState, this.monthvalues);
@@ -172,7 +172,7 @@ namespace TalleRa.Ralbevel_Devices
                     case WRITEPARAMETERS:
                         if (e.Equals("E5"))
                         {
-                            this.On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)this.currentStep, (byte)(this.endStep - 1) });
+                            this.On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)this.currentStep, (byte)(this.endStep - 1) });
                             this.currentStep++;
                             if (this.currentStep < this.endStep)
                             {
@@ -375,7 +375,7 @@ namespace TalleRa.Ralbevel_Devices
                 monthvalues.stichtagswerte[i].Line = i + 1;
             }
 
-            SetupLists Lists = new SetupLists();
+            DD_FAMMod.SetupLists Lists = new DD_FAMMod.SetupLists();
             monthvalues.impuls_input_Unit_setting_1 = -1;
             monthvalues.impuls_input_Unit_setting_2 = -1;
             monthvalues.volume_unit = 0;

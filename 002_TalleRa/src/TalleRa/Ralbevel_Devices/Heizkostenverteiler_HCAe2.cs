@@ -7,9 +7,6 @@ using TalleRa;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 
-using TalleRa.Mbus_Device_Communication.MBusProfiles;
-using TalleRa.Mbus_Device_Communication.MBusProfiles.HCAModul_e2;
-using TalleRa.Mbus_Device_Communication.MbusPackages;
 
 namespace TalleRa.Ralbevel_Devices
 {

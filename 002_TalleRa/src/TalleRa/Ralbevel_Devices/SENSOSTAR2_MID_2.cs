@@ -167,7 +167,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READIMPULSSETTINGS_1:
                                     this.impulssettings = ReadImpulssettings_handleanswer(data);
                                     object currentStepSender = sender;
-                                    int currentState = this.STEP;
+                                    int currentState = STEP;
                                     var stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadImpulsInputSettings_1(adress);
@@ -176,7 +176,7 @@ namespace TalleRa.Ralbevel_Devices
                                     this.impulssettings.impulsregister1 = ReadRegister_handleanswer(data);
 
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
 
@@ -187,7 +187,7 @@ namespace TalleRa.Ralbevel_Devices
                                     On_eDeviceDataReceived(sender, this.communicationState, impulssettings);
 
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
 
@@ -207,7 +207,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_1:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 8);
                                     object currentStepSender = sender;
-                                    int currentState = this.STEP;
+                                    int currentState = STEP;
                                     var stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
 
@@ -216,7 +216,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_2:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, false, 8, 18);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadMonthValues3(adress);
@@ -224,7 +224,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_3:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, true, 0, 7);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadMonthValues4(adress);
@@ -232,7 +232,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_4:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, true, 7, 16);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadMonthValues5(adress);
@@ -240,7 +240,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_5:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, true, 16, 18);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadMonthValues6(adress);
@@ -248,7 +248,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_6:
                                     monthvalues = ReadMonthValues_PutInCurrentUnits_handleanswer(data, monthvalues, 0);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     ReadMonthValues7(adress);
@@ -256,7 +256,7 @@ namespace TalleRa.Ralbevel_Devices
                                 case READMONTHVALUES_7:
                                     monthvalues = ReadMonthValues_PutInCurrentUnits_handleanswer(data, monthvalues, 1);
                                     currentStepSender = sender;
-                                    currentState = this.STEP;
+                                    currentState = STEP;
                                     stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
                                     On_eDeviceDataReceived(currentStepSender, currentState, stepData);
                                     On_eDeviceDataReceived(sender, this.communicationState, monthvalues); this.communicationState = 0;
@@ -270,28 +270,28 @@ namespace TalleRa.Ralbevel_Devices
                             {
                                 case READMONTHVALUESTELEGRAM_1:
                                     monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, (byte)0);
-                                    On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)1, (byte)5 }); tiRetry.Enabled = true;
+                                    On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)1, (byte)5 }); tiRetry.Enabled = true;
 
                                     ReadMonthValuesTelegram2(adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_2:
                                     monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, (byte)1);
-                                    On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)2, (byte)5 }); tiRetry.Enabled = true;
+                                    On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)2, (byte)5 }); tiRetry.Enabled = true;
                                     ReadMonthValuesTelegram3(adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_3:
                                     monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, (byte)2);
-                                    On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)3, (byte)5 }); tiRetry.Enabled = true;
+                                    On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)3, (byte)5 }); tiRetry.Enabled = true;
                                     ReadMonthValuesTelegram4(adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_4:
                                     monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, (byte)3);
-                                    On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)4, (byte)5 }); tiRetry.Enabled = true;
+                                    On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)4, (byte)5 }); tiRetry.Enabled = true;
                                     ReadMonthValuesTelegram5(adress);
                                     break;
                                 case READMONTHVALUESTELEGRAM_5:
                                     monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, (byte)4);
-                                    On_eDeviceDataReceived(sender, this.STEP, new byte[] { (byte)5, (byte)5 });
+                                    On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)5, (byte)5 });
                                     On_eDeviceDataReceived(sender, this.communicationState, monthvalues);
                                     this.communicationState = 0;
                                     break;
@@ -438,7 +438,7 @@ namespace TalleRa.Ralbevel_Devices
             this.communicationState_Write = 0;
             internal_commuciationState = READMONTHVALUES_3;
             this.tiNoDevice.Enabled = true;
-            Mbus_Communicator.EEPROMRead(Adress, SENSOSTAR2_setupdata.adr_parameter_LAST_STICHTAG_DATE1, (2 + 7) * sizeof(uint) * 4);
+            Mbus_Communicator.EEPROMRead(Adress, 1000, (2 + 7) * sizeof(uint) * 4);
         }
 
         private void ReadMonthValues4(byte Adress)
@@ -829,25 +829,25 @@ namespace TalleRa.Ralbevel_Devices
                     switch(this.internal_commuciationState)
                     {
                         case READMONTHVALUES_1:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 0, 7 }); tiRetry.Enabled = true; ReadMonthValues(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 0, 7 }); tiRetry.Enabled = true; ReadMonthValues(this.adress);
                             break;
                         case READMONTHVALUES_2:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 1, 7 }); tiRetry.Enabled = true; ReadMonthValues2(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 1, 7 }); tiRetry.Enabled = true; ReadMonthValues2(this.adress);
                             break;
                         case READMONTHVALUES_3:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 2, 7 }); tiRetry.Enabled = true; ReadMonthValues3(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 2, 7 }); tiRetry.Enabled = true; ReadMonthValues3(this.adress);
                             break;
                         case READMONTHVALUES_4:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 3, 7 }); tiRetry.Enabled = true; ReadMonthValues4(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 3, 7 }); tiRetry.Enabled = true; ReadMonthValues4(this.adress);
                             break;
                         case READMONTHVALUES_5:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 4, 7 }); tiRetry.Enabled = true; ReadMonthValues5(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 4, 7 }); tiRetry.Enabled = true; ReadMonthValues5(this.adress);
                             break;
                         case READMONTHVALUES_6:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 5, 7 }); tiRetry.Enabled = true; ReadMonthValues6(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 5, 7 }); tiRetry.Enabled = true; ReadMonthValues6(this.adress);
                             break;
                         case READMONTHVALUES_7:
-                            On_eDeviceDataReceived(sender, this.STEP, new byte[] { 6, 7 }); tiRetry.Enabled = true; ReadMonthValues7(this.adress);
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 6, 7 }); tiRetry.Enabled = true; ReadMonthValues7(this.adress);
                             break;
                     }
                     break;

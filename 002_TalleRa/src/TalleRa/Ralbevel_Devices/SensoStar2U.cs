@@ -10,8 +10,8 @@ namespace TalleRa.Ralbevel_Devices
     using TalleRa.ES_Device_Communication;
     using TalleRa.Functions;
     using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-    using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
-    using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_SS2U;
+    using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+    using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_SS2U;
 
     /// <summary>
     /// Summary description for SensoStar2U.
@@ -729,7 +729,7 @@ namespace TalleRa.Ralbevel_Devices
 
         private MonthValues ReadMonthValues_PutInCurrentUnits_handleanswer(byte[] data, MonthValues monthvalues, int state)
         {
-            SetupLists slist = new SetupLists();
+            DD_SS2U.SetupLists slist = new DD_SS2U.SetupLists();
             if (state == 0)
             {
                 int j = 0;
@@ -740,7 +740,7 @@ namespace TalleRa.Ralbevel_Devices
             }
             else if (state == 1)
             {
-                DevParData devpardata = new DevParData();
+                DD_SS2U.DevParData devpardata = new DD_SS2U.DevParData();
                 byte tmpbyte = 0;
                 devpardata.TAR_Option1 = data[tmpbyte++];
                 devpardata.TAR_Option2 = data[tmpbyte++];

@@ -8,7 +8,8 @@ using System.Windows.Forms;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Functions;
 using TalleRa.Ralbevel_Devices;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+using TalleRa.Ralbevel_Devices.DeviceDefinitions;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
 using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_SS2;
 
 
@@ -544,9 +545,9 @@ namespace TalleRa.Ralbevel_Devices
             return serienummer;
         }
 
-        protected BootData ReadBoot_handleanswer(byte[] data)
+        protected DD_SS2.BootData ReadBoot_handleanswer(byte[] data)
         {
-            BootData bootdata = new BootData();
+            DD_SS2.BootData bootdata = new DD_SS2.BootData();
             byte counter = 0;
 
             bootdata.Sta_Secounds = (uint)(data[counter++] + (data[counter++] << 8) + (data[counter++] << 16) + (data[counter++] << 24));
@@ -559,9 +560,9 @@ namespace TalleRa.Ralbevel_Devices
 
             return bootdata;
         }
-        protected OtherData ReadBootOther_handleanswer(byte[] data)
+        protected DD_SS2.OtherData ReadBootOther_handleanswer(byte[] data)
         {
-            OtherData other = new OtherData();
+            DD_SS2.OtherData other = new DD_SS2.OtherData();
 
             byte counter = 0;
 
@@ -570,10 +571,10 @@ namespace TalleRa.Ralbevel_Devices
 
             return other;
         }
-        protected DeviceData1 ReadCalibrationData1_handleanswer(byte[] data)
+        protected DD_SS2.DeviceData1 ReadCalibrationData1_handleanswer(byte[] data)
         {
             byte counter = 0;
-            DeviceData1 calData = new DeviceData1();
+            DD_SS2.DeviceData1 calData = new DD_SS2.DeviceData1();
 
             calData.tf_exp0 = (sbyte)data[counter++];
             calData.tf_exp1 = (sbyte)data[counter++];
@@ -637,10 +638,10 @@ namespace TalleRa.Ralbevel_Devices
 
             return calData;
         }
-        protected DeviceData2 ReadCalibrationData2_handleanswer(byte[] data)
+        protected DD_SS2.DeviceData2 ReadCalibrationData2_handleanswer(byte[] data)
         {
             byte counter = 0;
-            DeviceData2 calData = new DeviceData2();
+            DD_SS2.DeviceData2 calData = new DD_SS2.DeviceData2();
 
             calData.SerialNo = (uint)(data[counter++] + (data[counter++] << 8) + (data[counter++] << 16) + (data[counter++] << 24));
             calData.TWake_Calibration = (byte)data[counter++];
@@ -653,9 +654,9 @@ namespace TalleRa.Ralbevel_Devices
 
             return calData;
         }
-        private DevParData ReadDeviceParameter_handleanswer(byte[] data, bool fixDeviceParameter)
+        private DD_SS2.DevParData ReadDeviceParameter_handleanswer(byte[] data, bool fixDeviceParameter)
         {
-            DevParData devPar = new DevParData();
+            DD_SS2.DevParData devPar = new DD_SS2.DevParData();
             devPar.IdentificationNumber = new byte[4];
             devPar.ManufacturerCode = new byte[2];
             byte counter = 0;
@@ -709,9 +710,9 @@ namespace TalleRa.Ralbevel_Devices
 
         #region Other Simple Functions
 
-        private DevParData fixDeviceParameter(DevParData deviceParam)
+        private DD_SS2.DevParData fixDeviceParameter(DD_SS2.DevParData deviceParam)
         {
-            DevParData temp = deviceParam;
+            DD_SS2.DevParData temp = deviceParam;
             temp.Config_RAM = 0;           
             temp.NextBillingDate = (short)((byte)(temp.NextBillingDate & 0x1F) + (temp.NextBillingDate & 0xF00));
             return temp;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Functions;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
 
 
 namespace TalleRa.Ralbevel_Devices

@@ -2,7 +2,7 @@ namespace TalleRa.WMBus
 {
     using TalleRa.ES_Device_Communication;
     using TalleRa.Functions;
-    using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+    using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
     using System;
     using System.Globalization;
     using System.Runtime.InteropServices;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TalleRa.Frames;
 using TalleRa.ES_Device_Communication;
 using System.Threading;
 using System.IO.Ports;

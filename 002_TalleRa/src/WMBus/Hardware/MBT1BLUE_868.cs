@@ -6,7 +6,6 @@ using System.Windows;
 using System.IO.Ports;
 using TalleRa.Ralbevel_Devices;
 using TalleRa.ES_Device_Communication;
-using TalleRa.Types;
 using MBT1ReceiverLibLib;
 
 namespace TalleRa.WMBus.Hardware

@@ -1,4 +1,3 @@
-using TalleRa.Frames;
 
 namespace TalleRa.WMBus.Hardware
 {

@@ -1,7 +1,6 @@
 using System;
 
 using System.Timers;
-using TalleRa.Ralbevel_Devices.GeDeviceDefinitions;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 using TalleRa.ES_Device_Communication;
 

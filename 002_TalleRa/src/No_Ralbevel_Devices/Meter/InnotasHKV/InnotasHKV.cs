@@ -4,7 +4,7 @@ using System.Timers;
 using System.Xml.Serialization;
 
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-using TalleRa.No_Ralbevel_Devices.DeviceDefinitions.DD_Innotas_HKV;
+using static TalleRa.No_Ralbevel_Devices.DeviceDefinitions.DD_Innotas_HKV;
 using TalleRa.ES_Device_Communication;
 
 namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 using TalleRa.Functions;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_WS;
-using MBusDataSet;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_WS;
 
 namespace TalleRa.Ralbevel_Devices
 {
@@ -53,12 +52,12 @@ namespace TalleRa.Ralbevel_Devices
         /* ********** Variables ********** */
         protected MonthValues monthvalues;
         protected byte adress;
-        protected BootData bootdata;//define BOOTDATA
-        protected DeviceData1 deviceData1;//define DEVICEDATA1
-        protected DeviceData2 deviceData2;//define DEVICEDATA2 
+        protected DD_WS.BootData bootdata;//define BOOTDATA
+        protected DD_WS.DeviceData1 deviceData1;//define DEVICEDATA1
+        protected DD_WS.DeviceData2 deviceData2;//define DEVICEDATA2 
         protected DD_Meter_V01.LCDData deviceLoops;//define LCDDATA
         protected DD_WS.SetupData setupData;//define SETUPDATA
-        protected DevParData deviceParameterData;//define DEVPARDATA
+        protected DD_WS.DevParData deviceParameterData;//define DEVPARDATA
 
         protected int currentStep, endStep;
         private Help_Functions hlpFunctions;

@@ -4,7 +4,6 @@ using System.Timers;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
 using TalleRa.ES_Device_Communication;
 using TalleRa.Functions;
-using Global_Library_CE;
 
 namespace TalleRa.Ralbevel_Devices
 {
@@ -350,7 +349,7 @@ namespace TalleRa.Ralbevel_Devices
             this.internal_commuciationState = READIMPULSSETTINGS_2;
 
             this.communicationState_Write = 0;
-            Mbus_Communicator.ReadCurrentValues(PbAdress, (ushort)7);
+            Mbus_Communicator.ReadCurrentValues(PbAdress, (byte)7);
         }
 
         public void ReadImpulsInputSettings_2(byte PbAdress)
@@ -361,7 +360,7 @@ namespace TalleRa.Ralbevel_Devices
             this.internal_commuciationState = READIMPULSSETTINGS_3;
 
             this.communicationState_Write = 0;
-            Mbus_Communicator.ReadCurrentValues(PbAdress, (ushort)8);
+            Mbus_Communicator.ReadCurrentValues(PbAdress, (byte)8);
         }
         #endregion
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalleRa.ES_Device_Communication;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01;
 using TalleRa.Functions;
 using TalleRa.Ralbevel_Devices;
 
@@ -62,14 +62,14 @@ namespace TalleRa.Ralbevel_Devices
                         if (e.Equals("E5"))
                         {
                             On_eDeviceDataReceived(this, communicationState, DeviceDefinitions.DD_General.D_CONFIRMED);
-                            communicationState = NONE;
+                            communicationState = DEFAULT;
                         }
                         else
                         {
                             if (e.Equals("SOMETHING"))
                             {
                                 On_eDeviceDataReceived(this, communicationState, DeviceDefinitions.DD_General.D_SOMETHING);
-                                communicationState = NONE;
+                                communicationState = DEFAULT;
                             }
                         }
                         break;
@@ -77,23 +77,23 @@ namespace TalleRa.Ralbevel_Devices
                         if (e.Equals("E5"))
                         {
                             On_eDeviceDataReceived(this, communicationState, DeviceDefinitions.DD_General.D_CONFIRMED);
-                            communicationState = NONE;
+                            communicationState = DEFAULT;
                         }
                         else
                         {
                             if (e.Equals("SOMETHING"))
                             {
                                 On_eDeviceDataReceived(this, communicationState, DeviceDefinitions.DD_General.D_SOMETHING);
-                                communicationState = NONE;
+                                communicationState = DEFAULT;
                             }
                         }
                         break;
                     case READMONTHVALUES:
                         On_eDeviceDataReceived(sender, communicationState, ReadMonthValues_handleanswer(data));
-                        communicationState = NONE;
+                        communicationState = DEFAULT;
                         break;
                     case READERRORLOG:
-                        communicationState = NONE;
+                        communicationState = DEFAULT;
                         break;
                     case SWITCHTOPRUEFBETRIEB:
                         devicedata = devicedata_handleanswer(data);

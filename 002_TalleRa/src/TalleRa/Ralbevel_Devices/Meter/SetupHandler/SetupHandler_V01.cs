@@ -3,7 +3,7 @@ using TalleRa.ES_Device_Communication;
 using TalleRa.Functions;
 using System.Data;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-using TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_WS;
+using static TalleRa.Ralbevel_Devices.DeviceDefinitions.DD_WS;
 
 namespace TalleRa.Ralbevel_Devices.Meter.SetupHandler
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalleRa.Ralbevel_Devices;
-using TalleRa.Ralbevel_Resources;
 using TalleRa.Ralbevel_Devices.DeviceDefinitions;
-using TalleRa.Ralbevel_Communication;
 
 namespace TalleRa.Ralbevel_Devices.DeviceDefinitions
 {
