@@ -11,10 +11,10 @@ namespace TalleRa.Tests
         // Formatsignatur 04 03 02 5A, wireless M-Bus CRC-16 (invertiert) = 0xD43F
         private static OMS_Telegramm Receive(string crc, Format_Signature signatures)
         {
-            MBusHelpClass help = new MBusHelpClass(MBusRecordTests.Texts());
+            MBusHelpClass help = new MBusHelpClass(TestData.Texts());
             WMBus_Telegramm t = new WMBus_Telegramm(help);
             t.setHeaderData(0x16, 0x44, 0x43, 0x04, 0x78, 0x56, 0x34, 0x12, 0x01, 0x07, 0x6A, WMBus_Telegramm.calcRSSIAMBER);
-            t.setTelegrammData(MBusRecordTests.Hex("01 00 00 00 2F 2F 04 " + crc + " 04 03 02 5A 40"), WMBus_Telegramm.calcRSSIAMBER, false);
+            t.setTelegrammData(TestData.Hex("01 00 00 00 2F 2F 04 " + crc + " 04 03 02 5A 40"), WMBus_Telegramm.calcRSSIAMBER, false);
             OMS_Telegramm oms = new OMS_Telegramm(help, t, signatures);
             oms.startDecryptPacket("NO_KEY");
             return oms;

@@ -307,7 +307,7 @@ namespace TalleRa.ES_Device_Communication
                             return;
                         }
                         mabEingangspuffer.CopyTo(mabDataReceivedFull, 0);
-                        mbDataReceivedCountFull = Convert.ToByte(i + 6);
+                        mbDataReceivedCountFull = (byte)Math.Min(i + 6, byte.MaxValue);
 
                         mbAdress = this.mabEingangspuffer[5];
                         msIdentification_No = mabEingangspuffer[10].ToString("X2");
