@@ -212,7 +212,7 @@ namespace TalleRa.Functions
                                     result.deviceType = 0;
                                     result.deviceType_internal = 0; 
 
-                                    fire_eDeviceDetected_Event(communicationState, result, data); 
+                                    fire_eDeviceDetected_Event(DETECEDDEVICE, result, data); 
                                     internal_state = INIT;
                                 }
                             }                            

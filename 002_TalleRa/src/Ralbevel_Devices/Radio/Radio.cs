@@ -625,8 +625,8 @@ namespace TalleRa.Ralbevel_Devices.Radio
                 radioParameter.RadioMode = (Byte)data[b++];
                 radioParameter.RadioChannel = (Byte)data[b++];
                 radioParameter.PowerMode = (Byte)data[b++];
-                radioParameter.IntervalSendRadioTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++]));
-                radioParameter.IntervalreadMbusTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++]));
+                radioParameter.IntervalSendRadioTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++] << 24));
+                radioParameter.IntervalreadMbusTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++] << 24));
                 radioParameter.enableAES = Convert.ToBoolean(data[b++]);
                 for (int i = 0; i < ki32arraylenght; i++)
                 {

@@ -547,6 +547,7 @@ namespace TalleRa.ES_Device_Communication
                 mabDatensaetze_obj[i].Storage = mabDatensaetze[i].Storage.ToString();
                 mabDatensaetze_obj[i].Tariff = mabDatensaetze[i].Tariff.ToString();
                 mabDatensaetze_obj[i].Unit = mabDatensaetze[i].Unit;
+                mabDatensaetze_obj[i].Unit_Factor = mabDatensaetze[i].Unit_Factor;
                 mabDatensaetze_obj[i].Value = mabDatensaetze[i].Value;
             }
             return mabDatensaetze_obj;
@@ -2219,7 +2220,7 @@ namespace TalleRa.ES_Device_Communication
                     PdMultiplier = 1;
                     break;
                 case 0x23:
-                    PsDescription = languages[4];
+                    PsDescription = languages[3];
                     PsUnit = "d";
                     PdMultiplier = 1;
                     break;

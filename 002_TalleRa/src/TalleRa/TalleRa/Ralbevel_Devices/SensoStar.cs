@@ -93,6 +93,9 @@ namespace TalleRa.Ralbevel_Devices
                         communicationState = DEFAULT;
                         break;
                     case READERRORLOG:
+                        byte[] errorlog = new byte[length];
+                        Array.Copy(data, errorlog, length);
+                        On_eDeviceDataReceived(sender, communicationState, errorlog);
                         communicationState = DEFAULT;
                         break;
                     case SWITCHTOPRUEFBETRIEB:
@@ -252,6 +255,9 @@ namespace TalleRa.Ralbevel_Devices
         /// <param name="PbAdress">meter address</param>
         public void ReadErrorLog(byte PbAdress)
         {
+            tiNoDevice.Enabled = true;
+            communicationState = READERRORLOG;
+            Mbus_Communicator.ReadErrorLogTelegram(PbAdress);
         }
 
         /// <summary>
