@@ -258,7 +258,7 @@ namespace TalleRa.Functions
                     {
                         Datasets_Received(data, length, deviceType);
                         eDataLoggerDataReceived(this, communicationState, dLoggerValues);
-                        eDataLoggerDataReceived(sender, STEP, new int[] { currentStep, endStep - 1 });
+                        eDataLoggerDataReceived(sender, STEP, new int[] { currentStep, endStep });
                         if (dLoggerHead.Datasets > 0 && !bstopReading)
                         {
                             ti_nextStep.Enabled = true;

@@ -116,6 +116,7 @@ namespace TalleRa.Ralbevel_Devices
                                         this.paramlog = ReadParamLog_handleanswer(data, paramlog, 5, 10);
                                         this.On_eDeviceDataReceived(sender, STEP, new byte[] { 2, 2 });
                                         this.On_eDeviceDataReceived(this, this.communicationState, this.paramlog);
+                                        communicationState = 0;
                                         break;
                                     }
                             }

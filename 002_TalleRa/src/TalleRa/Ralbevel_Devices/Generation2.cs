@@ -161,8 +161,15 @@ namespace TalleRa.Ralbevel_Devices
             switch (communicationState)
             {
                 case BACKUP:
+                case SETBAUDRATE:
+                case STARTNOWA:
+                case STOPNOWA:
                     if (e.Equals("E5"))
                     {
+                        if (communicationState == STARTNOWA)
+                        {
+                            tiNextStepNOWA.Start();
+                        }
                         On_eDeviceDataReceived(this, communicationState, DeviceDefinitions.DD_General.D_CONFIRMED);
                         communicationState = 0;
                     }
@@ -195,6 +202,16 @@ namespace TalleRa.Ralbevel_Devices
                 
                 case READERRORLOGTELEGRAM:
                     On_eDeviceDataReceived(sender, communicationState, ReadErrorLogTelegram_handleanswer(data, length));
+                    communicationState = 0;
+                    break;
+                case EEPROMREAD:
+                    byte[] eeprom = new byte[length];
+                    Array.Copy(data, eeprom, length);
+                    On_eDeviceDataReceived(sender, communicationState, eeprom);
+                    communicationState = 0;
+                    break;
+                case READNOWA:
+                    On_eDeviceDataReceived(sender, communicationState, ReadNOWAValues_handleanswer(data));
                     communicationState = 0;
                     break;
                
@@ -449,6 +466,24 @@ namespace TalleRa.Ralbevel_Devices
             return errorLogList;
         }
 
+        private DD_Meter_V01.NOWA ReadNOWAValues_handleanswer(byte[] data)
+        {
+            int i = 0;
+            DD_Meter_V01.NOWA nowa = new DD_Meter_V01.NOWA();
+
+            nowa.T1 = (UInt16)(data[i++] + (data[i++] << 8));
+            nowa.T2 = (UInt16)(data[i++] + (data[i++] << 8));
+            nowa.Volume = (UInt32)(data[i++] + (data[i++] << 8) + (data[i++] << 16) + (data[i++] << 24));
+            nowa.Energy = (UInt32)(data[i++] + (data[i++] << 8) + (data[i++] << 16) + (data[i++] << 24));
+            nowa.Volume_Rest = (UInt16)(data[i++] + (data[i++] << 8));
+            nowa.Energy_Rest = (UInt16)(data[i++] + (data[i++] << 8));
+            nowa.k_mal_delta_t = (UInt32)(data[i++] + (data[i++] << 8) + (data[i++] << 16) + (data[i++] << 24));
+            nowa.IWRT_Man = (UInt16)(data[i++] + (data[i++] << 8));
+            nowa.IWRT_Exp = (sbyte)data[i++];
+
+            return nowa;
+        }
+
         private List<DD_Meter_V01.ERRORLOG> ReadErrorLogTelegram_handleanswer(byte[] data, byte length)
         {
             int dataCounter = 0;
@@ -483,6 +518,8 @@ namespace TalleRa.Ralbevel_Devices
         {
             tiNextStepNOWA.Enabled = false;
 
+            communicationState = READNOWA;
+            tiNoDevice.Enabled = true;
             Mbus_Communicator.ReadNOWAValues(adress);
 
         }

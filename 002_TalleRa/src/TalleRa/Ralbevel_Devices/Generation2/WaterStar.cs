@@ -186,10 +186,10 @@ namespace TalleRa.Ralbevel_Devices
             monthvalues = new MonthValues();
             this.monthvalues.stichtagswerte = new List<MonthValueLine>();
             for (int i = 0; i < 2; i++)
-            { this.monthvalues.stichtagswerte.Add(new MonthValueLine()); }
+            { this.monthvalues.stichtagswerte.Add(new MonthValueLine { Line = i + 1 }); }
             this.monthvalues.values = new List<MonthValueLine>();
             for (int i = 0; i < 18; i++)
-            { this.monthvalues.values.Add(new MonthValueLine()); }
+            { this.monthvalues.values.Add(new MonthValueLine { Line = i + 1 }); }
             this.communicationState = READMONTHVALUESTELEGRAM;
             this.communicationState_Write = 0;
             this.Mbus_Communicator.ReadMonthValuesTelegram(Adress, 0);
