@@ -289,6 +289,13 @@ namespace TalleRa.Ralbevel_Devices
                         // reset
                         communicationState = 0;
                         break;
+
+                    case SensoStar2_MID.READDEVPAR:
+                        On_eDeviceDataReceived(sender, communicationState, ReadDeviceParameter_handleanswer(data, false));
+
+                        // reset
+                        communicationState = 0;
+                        break;
                         
                     case SensoStar2_MID.SENDUSERFRAME:
                         mbus_Communicator.setIgnoreCommandTelegramm(true);

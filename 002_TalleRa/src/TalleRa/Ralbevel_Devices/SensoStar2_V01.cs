@@ -158,7 +158,7 @@ namespace TalleRa.Ralbevel_Devices
 
                                         On_eDeviceDataReceived(sender, communicationState, monthvalues);
 
-                                        tiRetry.Enabled = true;
+                                        communicationState = 0;
                                         break;
                                 }
                                 break;
@@ -260,7 +260,7 @@ namespace TalleRa.Ralbevel_Devices
             Mbus_Communicator.EEPROMRead(Adress, 114, 4);
         }
 
-        public virtual void ReadMonthValuesTelegram(byte Adress)
+        public override void ReadMonthValuesTelegram(byte Adress)
         {
             adress = Adress;
 

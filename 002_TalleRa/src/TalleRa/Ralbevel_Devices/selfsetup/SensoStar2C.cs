@@ -305,6 +305,14 @@ namespace TalleRa.Ralbevel_Devices
                         communicationState = 0;
                         
                         break;
+
+                    case SETTELEGRAMMODE:
+                        if (e.Equals("E5"))
+                        {
+                            On_eDeviceDataReceived(sender, communicationState, DeviceDefinitions.DD_General.D_CONFIRMED);
+                            communicationState = 0;
+                        }
+                        break;
                 }
             }
 
