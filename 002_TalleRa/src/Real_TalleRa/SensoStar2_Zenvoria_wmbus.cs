@@ -46,7 +46,10 @@ namespace TalleRa.Ralbevel_Devices
                 {
                     case (WRITERADIOCONFIG):
                         if (e.Equals("E5"))
+                        {
                             On_eDeviceDataReceived(sender, communicationState_Write, e);
+                            communicationState_Write = 0;
+                        }
                         else
                             On_eDeviceDataReceived(sender, WRITERADIOCONFIGINFO, e);
                         break;

@@ -592,7 +592,7 @@ namespace TalleRa.Ralbevel_Devices
         /// read Tariffssettings
         /// </summary>
         /// <param name="PbAdress">PbAdress</param>
-        public void ReadReadtarifSettings(byte PbAdress) // read tariff settings 150 -> 6 bytes
+        public override void ReadReadtarifSettings(byte PbAdress) // read tariff settings 150 -> 6 bytes
         {
             this.tiNoDevice.Enabled = true;
             this.communicationState = READTARIFFSETTINGS;

@@ -359,7 +359,7 @@ namespace TalleRa.Ralbevel_Devices
         }
 
 
-        public void ReadReadtarifSettings(byte PbAdress)
+        public virtual void ReadReadtarifSettings(byte PbAdress)
         {
             this.tiNoDevice.Enabled = true;
             this.communicationState = SensoStar2U.READTARIFFSETTINGS;
@@ -740,18 +740,17 @@ namespace TalleRa.Ralbevel_Devices
             }
             else if (state == 1)
             {
-                DD_SS2U.DevParData devpardata = new DD_SS2U.DevParData();
                 byte tmpbyte = 0;
-                devpardata.TAR_Option1 = data[tmpbyte++];
-                devpardata.TAR_Option2 = data[tmpbyte++];
-                devpardata.TAR_Level1 = (ushort)(data[tmpbyte++] + (data[tmpbyte++] << 8));
-                devpardata.TAR_Level2 = (ushort)(data[tmpbyte++] + (data[tmpbyte++] << 8));
+                monthvalues.TAR_Option1 = data[tmpbyte++];
+                monthvalues.TAR_Option2 = data[tmpbyte++];
+                monthvalues.TAR_Level1 = (ushort)(data[tmpbyte++] + (data[tmpbyte++] << 8));
+                monthvalues.TAR_Level2 = (ushort)(data[tmpbyte++] + (data[tmpbyte++] << 8));
 
 
                 monthvalues.impuls_input_Unit_setting_1 = -1;
                 monthvalues.impuls_input_Unit_setting_2 = -1;
                 monthvalues.impuls_input_IWRT_List_Value1 = 0xFF;
-                monthvalues.impuls_input_IWRT_List_Value1 = 0xFF;
+                monthvalues.impuls_input_IWRT_List_Value2 = 0xFF;
             }
             return monthvalues;
         }

@@ -251,7 +251,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
             switch (communicationState)
             {
 				case READRADIOCONFIG:
-					if (data != null && data.Length >= PARAMETER_ANSWER_LENGTH)
+					if (data != null && length >= PARAMETER_ANSWER_LENGTH)
 						On_eDeviceDataReceived(sender, communicationState, (object)ReadParameters_handleanswer(data));
 					else
 						On_eDeviceDataReceived(sender, communicationState, DD_General.D_NOANSWER);
@@ -261,7 +261,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
 					break;
 
 				case READBILLINGDATA:
-					if (data != null && data.Length >= PARAMETER_ANSWER_LENGTH)
+					if (data != null && length >= PARAMETER_ANSWER_LENGTH)
 						On_eDeviceDataReceived(sender, communicationState, (object)ReadParameters_handleanswer(data));
 					else
 						On_eDeviceDataReceived(sender, communicationState, DD_General.D_NOANSWER);
@@ -271,7 +271,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
 					break;
 
 				case READPARAMETERS:
-					if (data != null && data.Length >= PARAMETER_ANSWER_LENGTH)
+					if (data != null && length >= PARAMETER_ANSWER_LENGTH)
 						On_eDeviceDataReceived(sender, communicationState, (object)ReadParameters_handleanswer(data));
 					else
 						On_eDeviceDataReceived(sender, communicationState, DD_General.D_NOANSWER);
@@ -281,7 +281,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
 					break;
 
                 case READPARAMETERS_BYTE:
-                    if (data != null && data.Length >= PARAMETER_BYTE_ANSWER_LENGTH)
+                    if (data != null && length >= PARAMETER_BYTE_ANSWER_LENGTH)
                         On_eDeviceDataReceived(sender, communicationState, (object)ReadParameters_Byte_handleanswer(data));
                     else
                         On_eDeviceDataReceived(sender, communicationState, DD_General.D_NOANSWER);
@@ -305,6 +305,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
             switch (communicationState_Write)
             {
                 case WRITEPARAMETERS:
+                case WRITERADIOCONFIG:
                 case RESETBILLINGDATA:
                 case RESETBILLINGDATA2:
                 case RESETBILLINGDATA3:
