@@ -555,7 +555,7 @@ namespace TalleRa.WMBus
             try
             {
                 // Nutzdaten entschlüsseln
-                nutzdaten_decrypt = decrypt.TransformFinalBlock(this.telegrammData, startPosCipher, decryptDataLength);
+                nutzdaten_decrypt = decrypt.TransformFinalBlock(this.telegram.getTelegrammData(), startPosCipher, decryptDataLength);
             }
             catch
             {
@@ -613,7 +613,7 @@ namespace TalleRa.WMBus
             }
 
             this.CI = telegram.CI;
-            this.telegrammData = telegram.getTelegrammData();
+            this.telegrammData = (byte[])telegram.getTelegrammData().Clone();
 
             this.M_FIELD_1 = telegram.getMField()[0];
             this.M_FIELD_2 = telegram.getMField()[1];

@@ -118,6 +118,9 @@ namespace TalleRa.WMBus {
             if (this.mbt1blue != null) {
                 this.mbt1blue.setCalcRSSIMeter(value);
             }
+            if (this.maddaRadio != null) {
+                this.maddaRadio.setCalcRSSIMeter(value);
+            }
         }
 
         public String[] getWMBusReceiverList() {
@@ -233,6 +236,7 @@ namespace TalleRa.WMBus {
                     this.bufferPosition--;
                 }
             }
+            laenge                                              = Convert.ToInt32( this.buffer[0] );
 
             if ( ( laenge <= this.bufferPosition - 1 ) && ( laenge != 0 ) ) {
                 if ( ( this.buffer[1] == WMBUS_SEND_DATA ) || ( buffer[1] == WMBUS_INSTALLATION_MODE ) || ( this.buffer[1] == WMBUS_RSP_UD ) ) {
@@ -291,7 +295,7 @@ namespace TalleRa.WMBus {
                         i++;
                     }
 
-                    this.bufferPosition = 0;
+                    this.bufferPosition -= laenge + 1;
                     return;
                 }
             }
@@ -347,7 +351,7 @@ namespace TalleRa.WMBus {
                     this.buffer[j]                              = 0x00;
                     i++;
                 }
-                this.bufferPosition                             = 0;
+                this.bufferPosition                             -= laenge + 1;
                 return;
             }
             if ( laenge == 0 )
@@ -446,8 +450,8 @@ namespace TalleRa.WMBus {
         public void sendNKE(String meterID, Byte[] manufacturer, String version, String devicetype, Byte u8TransmissionCounter)
         {
             Int32 position = 0;
-            Byte[] sendBytes = new Byte[24];
-            sendBytes[position++] = 0x10;                                           //Laenge
+            Byte[] sendBytes = new Byte[23];
+            sendBytes[position++] = 0x16;                                           //Laenge
             sendBytes[position++] = 0x40;                                           //Sende-Befehl (SND_NKE)
             sendBytes[position++] = 0xc5;                                           //Senderonly Treiber
             sendBytes[position++] = 0x14;                                           //Amber ID

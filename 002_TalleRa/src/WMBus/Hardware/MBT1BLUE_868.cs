@@ -117,7 +117,7 @@ namespace TalleRa.WMBus.Hardware
                     }
 
                     bTelegramWithoutRSSI = new byte[bTelegram[0] - 11 + 2];
-                    System.Array.Copy(bTelegram, 11, bTelegramWithoutRSSI, 0, bTelegram[0] - 11);
+                    System.Array.Copy(bTelegram, 11, bTelegramWithoutRSSI, 0, bTelegram[0] - 10);
                     // Each telegram has a length after that the format of:      payload, rssi, lsq
                     //So there is another one  or two byte at the end --> for the RSSI
                     bTelegramWithoutRSSI[bTelegram[0] - 11 + 1] = Byte.Parse(mbReceiver.get_RADExtractSignalStrength(sTelegram));

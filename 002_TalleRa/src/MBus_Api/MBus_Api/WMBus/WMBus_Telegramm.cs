@@ -150,6 +150,7 @@ namespace TalleRa.WMBus
 
 		public void setDateTime(DateTime dateTime,bool noMillisecond)
 		{
+			timeStamp = dateTime;
 			if(noMillisecond == true){
 				timeStampFull = dateTime.ToString();
 			}else{
