@@ -414,12 +414,12 @@ namespace TalleRa.StateMachine
                      */
                     if (testSteps != null)
                     {
-                        if (testSteps.IndexOfValue(CurrentState.ToString()) != -1)
+                        if (testSteps.IndexOfKey(System.Convert.ToInt32(CurrentState)) != -1)
                         {
-                            if (testSteps.Count > (num + testSteps.IndexOfValue(CurrentState.ToString())))
+                            if (testSteps.Count > (num + testSteps.IndexOfKey(System.Convert.ToInt32(CurrentState))))
                             {
 
-                                setState(testSteps[testSteps.IndexOfValue(CurrentState.ToString()) + 1]);
+                                setState(System.Enum.ToObject(typeof(States), testSteps.Keys[testSteps.IndexOfKey(System.Convert.ToInt32(CurrentState)) + num]));
                                 if (stepAdvanceHandler != null)
                                 {
                                     stepAdvanceHandler(num);
@@ -431,7 +431,7 @@ namespace TalleRa.StateMachine
                     }
                     if (testSteps != null)
                     {
-                        if (testSteps.Count == (num + testSteps.IndexOfValue(CurrentState.ToString())))
+                        if (testSteps.Count == (num + testSteps.IndexOfKey(System.Convert.ToInt32(CurrentState))))
                         {
                             finishTestSuccess();
                             return;

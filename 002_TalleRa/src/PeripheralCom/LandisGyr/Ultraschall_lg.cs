@@ -994,7 +994,7 @@ namespace TalleRa.PeripheralCom.LandisGyr
             {
                 tagHigh = byte.Parse("3"+day.Substring(0,1), NumberStyles.HexNumber);
                 tagLow = byte.Parse("3"+day.Substring(1,1), NumberStyles.HexNumber);
-                monatHigh = byte.Parse("3"+month.Substring(0,1), NumberStyles.HexNumber);
+                monatHigh = byte.Parse("3"+month.Substring(1,1), NumberStyles.HexNumber);
                 jahrHigh = byte.Parse("3"+year.Substring(0,1), NumberStyles.HexNumber);
                 jahrLow = byte.Parse("3"+year.Substring(1,1), NumberStyles.HexNumber);
             }
@@ -1329,8 +1329,7 @@ namespace TalleRa.PeripheralCom.LandisGyr
 
                     int value = Int32.Parse(str.ToString(), System.Globalization.NumberStyles.HexNumber);
                     if(negativ){
-                        value--;
-                        value ^=value;
+                        value -= 1 << (4 * str.Length);
                     }
                     // Sets differents sensit
                     flow = (value / 2500.00).ToString();

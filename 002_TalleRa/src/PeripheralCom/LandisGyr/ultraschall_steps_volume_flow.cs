@@ -224,7 +224,7 @@ namespace TalleRa.PeripheralCom.LandisGyr
             {
                 return;
             }
-            if (message != null && message.Equals("0!"))
+            if (message != null && message.TrimEnd().Equals("0!"))
             {
                 //gut, noch versuchen auszulesen
             }
@@ -252,7 +252,7 @@ namespace TalleRa.PeripheralCom.LandisGyr
                     setNextStep();
                     return;
                 }
-                if (message != null && message.Equals("?!"))
+                if (message != null && message.TrimEnd().Equals("?!"))
                 {
                     setNextStep();
                     return;

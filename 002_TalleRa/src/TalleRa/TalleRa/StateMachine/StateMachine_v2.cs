@@ -104,7 +104,7 @@ namespace TalleRa.StateMachine
         /// </summary>
         public void Start()
         {
-            testSteps = new SortedList<int, string>();
+            if (testSteps == null) testSteps = new SortedList<int, string>();
             CurrentState = 0;
 
             stateTimer = new Timer(100);
@@ -191,11 +191,11 @@ namespace TalleRa.StateMachine
             {
                 if (testSteps != null)
                 {
-                    if (testSteps.IndexOfValue(CurrentState.ToString()) != -1)
+                    if (testSteps.IndexOfKey(CurrentState) != -1)
                     {
-                        if (testSteps.Count > (num + testSteps.IndexOfValue(CurrentState.ToString())))
+                        if (testSteps.Count > (num + testSteps.IndexOfKey(CurrentState)))
                         {
-                            setState(testSteps[testSteps.IndexOfValue(CurrentState.ToString()) + 1]);
+                            setState(testSteps.Keys[testSteps.IndexOfKey(CurrentState) + num]);
                             if (StepAdvance != null) StepAdvance(num);
                             performStep(CurrentState);
                             return;
@@ -205,7 +205,7 @@ namespace TalleRa.StateMachine
 
                 if (testSteps != null)
                 {//.final step
-                    if (testSteps.Count == num + testSteps.IndexOfValue(CurrentState.ToString()))
+                    if (testSteps.Count == num + testSteps.IndexOfKey(CurrentState))
                     {
                         finishTestSuccess();
                         return;
