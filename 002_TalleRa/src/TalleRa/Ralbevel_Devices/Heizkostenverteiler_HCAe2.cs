@@ -120,14 +120,13 @@ namespace TalleRa.Ralbevel_Devices
                                     monthvalues.values[i].Line = (i + 1);
                                 }
 
-                                endStep = Convert.ToByte((u16Total) / 30.0) + 1;
-                                if ((u16Total) % 30.0 > 0)
+                                endStep = (u16Total / 30) + 1;
+                                if ((u16Total) % 30 > 0)
                                     endStep++;
 
                                 if (u16MonthPos > 30)
                                 {
-                                    u16MonthPos -= 30;
-                                    ReadMonthValuesPart(adress, (byte)(u16MonthPos - 1), 30);
+                                    ReadMonthValuesPart(adress, (byte)(u16MonthPos - 30), 30);
                                 }
                                 else
                                 {
@@ -158,20 +157,25 @@ namespace TalleRa.Ralbevel_Devices
                         else
                         {
                             monthvalues = ReadMonthValues_handleanswer(data, monthvalues, u16MonthPos, u8MonthCount);
+                            u16MonthPos -= u8MonthCount;
 
                             currentStep++;
                             if (currentStep < endStep)
                             {
                                 if (u16MonthPos > 30)
                                 {
-                                    u16MonthPos -= 30;
-                                    ReadMonthValuesPart(adress, (byte)(u16MonthPos - 1), 30);
+                                    ReadMonthValuesPart(adress, (byte)(u16MonthPos - 30), 30);
                                 }
                                 else
                                 {
                                     ReadMonthValuesPart(adress, 0, (byte)u16MonthPos);
                                 }
 
+                            }
+                            else
+                            {
+                                On_eDeviceDataReceived(sender, communicationState, monthvalues);
+                                communicationState = 0;
                             }
                         }
  
@@ -262,6 +266,7 @@ namespace TalleRa.Ralbevel_Devices
             communicationState = READMONTHVALUES;
 
             u8AllMonthValues = u8All;
+            adress = Address;
 
             currentStep = 0;
             return Mbus_Communicator.REQ_UD2_HCAe2(Address, null);
@@ -489,7 +494,7 @@ namespace TalleRa.Ralbevel_Devices
         {
             tiNoDevice.Enabled = true;
             communicationState = 0;
-            communicationState_Write = WRITESETUP;
+            communicationState_Write = WRITEKVALUES;
             adress = PbAdress;
             KValues = stKValues;
             radioPassword = u32Password;
