@@ -54,6 +54,18 @@ namespace TalleRa.Tests
             throw new TimeoutException("no event " + n + " after " + timeoutMs + " ms; requests: " + string.Join(" | ", Requests()));
         }
 
+        // wartet auf das erste Ereignis mit dem Zustand state
+        public object EventOf(int state, int timeoutMs = 8000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < timeoutMs)
+            {
+                lock (Events) foreach (var ev in Events) if (ev.Key == state) return ev.Value;
+                Thread.Sleep(20);
+            }
+            throw new TimeoutException("no event " + state + " after " + timeoutMs + " ms; requests: " + string.Join(" | ", Requests()));
+        }
+
         public List<string> Requests()
         {
             lock (Device.Requests) return Device.Requests.Select(r => BitConverter.ToString(r).Replace("-", " ")).ToList();
