@@ -49,6 +49,7 @@ namespace TalleRa.Tests
             "84 10 03 10 27 00 00 " +       // DIFE Tarif 1: 10 kWh
             "C4 01 03 E8 03 00 00 " +       // DIFE Speicher 3: 1 kWh
             "02 FD 17 05 00 " +             // Fehlerflags
-            "0D 78 03 43 42 41 ";           // variable Laenge: "ABC"
+            "0D 78 03 43 42 41 " +          // variable Laenge: "ABC"
+            "02 23 05 00 ";                 // Einschaltdauer 5 d
     }
 }

@@ -28,7 +28,7 @@ namespace TalleRa.Tests
                 Assert.Equal(new[] { "12345678", "1", "EFE", "1", "4" }, values.Take(5));
                 Assert.Equal(new[] { "1234.567", "123456.78", "77.9", "-5" }, values.Skip(8).Take(4));
                 Assert.Equal("31.12.2024", values[8 + 12]);
-                Assert.Equal(8 + 18, values.Length);
+                Assert.Equal(8 + 19, values.Length);
             }
         }
 

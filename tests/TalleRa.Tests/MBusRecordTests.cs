@@ -23,7 +23,7 @@ namespace TalleRa.Tests
 
             string[] values = d.Select(x => x.Value).ToArray();
             Assert.Equal(new[] { "1234.567", "123456.78", "77.9", "-5", "123.456", "0.05", "1099511627777", "-2",
-                "25", "1234", "123456", "1234567890", "31.12.2024", "15.06.2025 10:30", "10", "1", "00000101", "ABC" }, values);
+                "25", "1234", "123456", "1234567890", "31.12.2024", "15.06.2025 10:30", "10", "1", "00000101", "ABC", "5" }, values);
             Assert.Equal(new[] { "kWh", "m³", "°C", "°C", "m³/h", "kW" }, d.Take(6).Select(x => x.Unit));
             Assert.Equal(new[] { "L0", "L1", "L7", "L8" }, d.Take(4).Select(x => x.Name));
             Assert.Equal("L10", d[12].Name);
@@ -31,6 +31,8 @@ namespace TalleRa.Tests
             Assert.Equal("1", d[14].Tariff);
             Assert.Equal("3", d[15].Storage);
             Assert.Equal("L14", d[16].Name);
+            Assert.Equal("L3", d[18].Name);
+            Assert.Equal(0.001, d[0].Unit_Factor);
         }
     }
 }
