@@ -24,6 +24,23 @@ namespace TalleRa.Tests
             return string.Format("68 {0:X2} {0:X2} 68 {1} {2:X2} 16", b.Length, body, cs);
         }
 
+        // Kommando 68 08 08 68 53 01 51 0F p1 p2 p3 CMD CS 16 (EEPROM lesen: p1 p2 = Adresse LE, p3 = Anzahl, CMD 00)
+        public static string Cmd(int p1, int p2, int p3, int cmd)
+        {
+            return Frame(string.Format("53 01 51 0F {0:X2} {1:X2} {2:X2} {3:X2}", p1, p2, p3, cmd));
+        }
+
+        public static string Eeprom(int address, int count)
+        {
+            return Cmd(address & 0xFF, address >> 8, count, 0);
+        }
+
+        // Little-Endian-Bytes eines Werts
+        public static string Le(long value, int bytes)
+        {
+            return string.Join(" ", Enumerable.Range(0, bytes).Select(i => ((value >> (8 * i)) & 0xFF).ToString("X2")));
+        }
+
         // RSP_UD: C=08, CI=72, Kopf ID 12345678, Hersteller EFE, Version 01, Medium 04, ACC 01, ST 00, SIG 0000
         public static string RspUd(byte address, string records)
         {
