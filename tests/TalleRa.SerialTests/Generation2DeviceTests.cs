@@ -12,7 +12,7 @@ namespace TalleRa.Tests
     public class SensoStarCTests
     {
         // Datum (Typ G) + Volumen, Waerme, Kaelte
-        private static string Line(string date, int n)
+        internal static string Line(string date, int n)
         {
             return date + " " + Le(n, 4) + " " + Le(n * 2, 4) + " " + Le(n * 3, 4) + " ";
         }
