@@ -18,7 +18,7 @@ namespace TalleRa.Tests
             return string.Concat(Enumerable.Range(1, 10).Select(i => (0x10 + i).ToString("X2") + " " + Le(86400 * i, 4) + " "));
         }
 
-        public static void AssertErrorLog(object data)
+        internal static void AssertErrorLog(object data)
         {
             var log = (List<DD_Meter_V01.ERRORLOG>)data;
             Assert.Equal(10, log.Count);
@@ -121,7 +121,7 @@ namespace TalleRa.Tests
             return "1F 3C " + Le(1000, 4) + " 1E 36 " + Le(900, 4) + " " + string.Concat(Enumerable.Range(1, 18).Select(i => "3C 32 " + Le(i * 10, 4) + " "));
         }
 
-        public static void AssertMonthValues(DD_Meter_V01.MonthValues mv)
+        internal static void AssertMonthValues(DD_Meter_V01.MonthValues mv)
         {
             Assert.Equal(new DateTime(2024, 12, 31), mv.stichtagswerte[0].Date);
             Assert.Equal(1000, mv.stichtagswerte[0].Volume);

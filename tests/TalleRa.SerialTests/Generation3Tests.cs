@@ -80,7 +80,7 @@ namespace TalleRa.Tests
             return string.Concat(Enumerable.Range(9, 10).Select(i => SensoStarCTests.Line("3C 32", i)));
         }
 
-        public static void AssertMonths(DD_Meter_V01.MonthValues mv)
+        internal static void AssertMonths(DD_Meter_V01.MonthValues mv)
         {
             Assert.Equal(new DateTime(2024, 12, 31), mv.stichtagswerte[0].Date);
             Assert.Equal(new[] { 1000.0, 2000.0, 3000.0 }, new[] { mv.stichtagswerte[0].Volume, mv.stichtagswerte[0].Heatenergy, mv.stichtagswerte[0].Coldenergy });
