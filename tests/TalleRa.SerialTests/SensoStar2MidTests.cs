@@ -16,6 +16,25 @@ namespace TalleRa.Tests
             return string.Concat(Enumerable.Range(from, to - from).Select(i => Le(100 + i, 4) + " " + Le(200 + i, 4) + " " + Le(300 + i, 4) + " " + Le(400 + i, 4) + " "));
         }
 
+        // Monatszeilen (Datum 28.02.2025, Volumen i, Waerme 2i, Kaelte 3i)
+        public static string Months(int from, int to)
+        {
+            return string.Concat(Enumerable.Range(from, to - from).Select(i => SensoStarCTests.Line("3C 32", i)));
+        }
+
+        public static string Stichtage()
+        {
+            return SensoStarCTests.Line("1F 3C", 1000) + SensoStarCTests.Line("1E 36", 900);
+        }
+
+        // teilt eine Bytefolge in Telegrammteile der angegebenen Laengen
+        public static string[] Split(string hex, params int[] counts)
+        {
+            string[] bytes = hex.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int pos = 0;
+            return counts.Select(n => { string part = string.Join(" ", bytes.Skip(pos).Take(n)); pos += n; return part; }).ToArray();
+        }
+
         // Teil 1 und 2 der Monatswerte per Telegramm (wie SensoStar2)
         public static string TelegramPart1()
         {
