@@ -51,7 +51,7 @@ namespace TalleRa.Tests
                 lock (Events) if (Events.Count >= n) return Events[n - 1];
                 Thread.Sleep(20);
             }
-            throw new TimeoutException("no event " + n + " after " + timeoutMs + " ms; requests: " + string.Join(" | ", Requests()));
+            throw new TimeoutException("no event " + n + " after " + timeoutMs + " ms; requests: " + Trail());
         }
 
         // wartet auf das erste Ereignis mit dem Zustand state
@@ -63,12 +63,18 @@ namespace TalleRa.Tests
                 lock (Events) foreach (var ev in Events) if (ev.Key == state) return ev.Value;
                 Thread.Sleep(20);
             }
-            throw new TimeoutException("no event " + state + " after " + timeoutMs + " ms; requests: " + string.Join(" | ", Requests()));
+            throw new TimeoutException("no event " + state + " after " + timeoutMs + " ms; requests: " + Trail());
         }
 
         public List<string> Requests()
         {
             lock (Device.Requests) return Device.Requests.Select(r => BitConverter.ToString(r).Replace("-", " ")).ToList();
+        }
+
+        // Anfragen ohne Weckbytes, fuer Fehlermeldungen
+        private string Trail()
+        {
+            return string.Join(" | ", Requests().Select(r => r.Length > 120 ? "..." + r.Substring(r.Length - 120) : r));
         }
 
         public void Dispose()
