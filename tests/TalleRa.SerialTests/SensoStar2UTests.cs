@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using TalleRa.Ralbevel_Devices;
+using TalleRa.Ralbevel_Devices.DeviceDefinitions;
+using Xunit;
+using static TalleRa.Tests.TestData;
+
+namespace TalleRa.Tests
+{
+    // SensoStar2U, SensoStar2U_MID und SensoStar2wmbus: gleiche Auftraege an eigenen Adressen
+    public abstract class Ss2uFamilyTests
+    {
+        protected abstract Generation3 Create(Rig rig);
+        protected abstract int Serial { get; }
+        protected abstract int Units { get; }
+        protected abstract int Settings { get; }
+        protected abstract int Tariff { get; }
+        protected abstract int[] States { get; }   // Seriennummer, Fehlerlog, Monatswerte, Telegramm, Tarif
+
+        protected abstract void ReadTariff(Generation3 meter);
+
+        [Fact]
+        public void SerialNumberAndErrorLog()
+        {
+            using (Rig rig = new Rig(Eeprom(Serial, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            {
+                Generation3 meter = rig.Watch(Create(rig));
+                meter.ReadSerialNo(1);
+                Assert.Equal("12345678", rig.EventOf(States[0]));
+                meter.ReadErrorLog(1);
+                Generation2Tests.AssertErrorLog(rig.EventOf(States[1]));
+            }
+        }
+
+        [Fact]
+        public void TariffSettings()
+        {
+            using (Rig rig = new Rig(Eeprom(Tariff, 6) + " -> " + RspUd(1, "01 02 E8 03 D0 07")))
+            {
+                Generation3 meter = rig.Watch(Create(rig));
+                ReadTariff(meter);
+                var tar = (DD_Meter_V01.TariffRegisterSettings)rig.EventOf(States[4]);
+                Assert.Equal(1000, tar.TAR_Level1);
+                Assert.Equal(2000, tar.TAR_Level2);
+            }
+        }
+
+        [Fact]
+        public void MonthValuesOverSevenEepromReads()
+        {
+            using (Rig rig = new Rig(
+                Eeprom(400, 140) + " -> " + RspUd(1, SensoStar2Tests.FirstTable()),
+                Eeprom(540, 141) + " -> " + RspUd(1, SensoStar2Tests.SecondTable()),
+                Eeprom(1000, 144) + " -> " + RspUd(1, MidData.Tariffs(-2, 7)),
+                Eeprom(1144, 144) + " -> " + RspUd(1, MidData.Tariffs(7, 16)),
+                Eeprom(1288, 32) + " -> " + RspUd(1, MidData.Tariffs(16, 18)),
+                Eeprom(Units, 4) + " -> " + RspUd(1, "03 00 05 00"),
+                Eeprom(Settings, Settings == 148 ? 6 : 10) + " -> " + RspUd(1, "01 02 E8 03 D0 07 0A 0B 0C 0D")))
+            {
+                Generation3 meter = rig.Watch(Create(rig));
+                meter.ReadMonthValues(1);
+                var mv = (DD_Meter_V01.MonthValues)rig.EventOf(States[2]);
+                SensoStar2Tests.AssertMonths(mv);
+                MidData.AssertTariffs(mv);
+                Assert.Equal(5, mv.energy_unit);
+                Assert.Equal(1000, mv.TAR_Level1);
+                Assert.Equal(2000, mv.TAR_Level2);
+                AssertImpulseSettings(mv);
+            }
+        }
+
+        protected virtual void AssertImpulseSettings(DD_Meter_V01.MonthValues mv)
+        {
+            Assert.Equal(new[] { 0x0A, 0x0C }, new int[] { mv.impuls_input_IWRT_List_Value1, mv.impuls_input_IWRT_List_Value2 });
+        }
+
+        [Fact]
+        public void MonthValuesByTelegramInFiveParts()
+        {
+            string[] tariffs = MidData.Split(MidData.Tariffs(-2, 18), 140, 140, 40);
+            using (Rig rig = new Rig(
+                Cmd(0, 0, 0, 0x4F) + " -> " + RspUd(1, MidData.Stichtage() + MidData.Months(1, 9)),
+                Cmd(0, 0, 1, 0x4F) + " -> " + RspUd(1, MidData.Months(9, 19)),
+                Cmd(0, 0, 2, 0x4F) + " -> " + RspUd(1, tariffs[0]),
+                Cmd(0, 0, 3, 0x4F) + " -> " + RspUd(1, tariffs[1]),
+                Cmd(0, 0, 4, 0x4F) + " -> " + RspUd(1, tariffs[2])))
+            {
+                Generation3 meter = rig.Watch(Create(rig));
+                meter.ReadMonthValuesTelegram(1);
+                var mv = (DD_Meter_V01.MonthValues)rig.EventOf(States[3]);
+                SensoStar2Tests.AssertMonths(mv);
+                MidData.AssertTariffs(mv);
+            }
+        }
+
+        // Impulseingaenge: Einstellungen, dann beide Register per ReadCurrentValues 7 und 8
+        protected static void AssertImpulseInputs(Rig rig, System.Action read, int state)
+        {
+            read();
+            var imp = (DD_Meter_V01.ImpulsInputSettings)rig.EventOf(state);
+            Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C, 0x0D }, new[] { imp.IMP_IWRT1, imp.IMP_Unit1, imp.IMP_IWRT2, imp.IMP_Unit2 });
+            Assert.Equal(123456ul, imp.impulsregister1);
+            Assert.Equal(654321ul, imp.impulsregister2);
+        }
+
+        protected static string[] ImpulseScript(int address)
+        {
+            return new[] { Eeprom(address, 4) + " -> " + RspUd(1, "0A 0B 0C 0D"), Cmd(0, 0, 7, 0x15) + " -> " + RspUd(1, Le(123456, 4)), Cmd(0, 0, 8, 0x15) + " -> " + RspUd(1, Le(654321, 4)) };
+        }
+    }
+
+    public class SensoStar2UTests : Ss2uFamilyTests
+    {
+        protected override Generation3 Create(Rig rig) { return new SensoStar2U(rig.MBus); }
+        protected override int Serial { get { return 124; } }
+        protected override int Units { get { return 106; } }
+        protected override int Settings { get { return 148; } }
+        protected override int Tariff { get { return 148; } }
+        protected override int[] States { get { return new[] { SensoStar2U.READSERIALNO, SensoStar2U.READERRORLOG, SensoStar2U.READMONTHVALUES, SensoStar2U.READMONTHVALUESTELEGRAM, SensoStar2U.READTARIFFSETTINGS }; } }
+        protected override void ReadTariff(Generation3 meter) { ((SensoStar2U)meter).ReadReadtarifSettings(1); }
+
+        // der SensoStar2U hat keine Impulseingaenge: beide Listenwerte stehen auf "keine"
+        protected override void AssertImpulseSettings(DD_Meter_V01.MonthValues mv)
+        {
+            Assert.Equal(new[] { 0xFF, 0xFF }, new int[] { mv.impuls_input_IWRT_List_Value1, mv.impuls_input_IWRT_List_Value2 });
+        }
+    }
+
+    public class SensoStar2UMidTests : Ss2uFamilyTests
+    {
+        protected override Generation3 Create(Rig rig) { return new SensoStar2U_MID(rig.MBus); }
+        protected override int Serial { get { return 124; } }
+        protected override int Units { get { return 106; } }
+        protected override int Settings { get { return 150; } }
+        protected override int Tariff { get { return 150; } }
+        protected override int[] States { get { return new[] { SensoStar2U_MID.READSERIALNO, SensoStar2U_MID.READERRORLOG, SensoStar2U_MID.READMONTHVALUES, SensoStar2U_MID.READMONTHVALUESTELEGRAM, SensoStar2U_MID.READTARIFFSETTINGS }; } }
+        // ueber eine SensoStar2U-Referenz, wie ein Aufrufer die Geraete gemeinsam behandelt
+        protected override void ReadTariff(Generation3 meter) { ((SensoStar2U)meter).ReadReadtarifSettings(1); }
+
+        [Fact]
+        public void ImpulseInputSettings()
+        {
+            using (Rig rig = new Rig(ImpulseScript(156)))
+            {
+                var meter = rig.Watch(new SensoStar2U_MID(rig.MBus));
+                AssertImpulseInputs(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2U_MID.READIMPULSSETTINGS);
+            }
+        }
+    }
+
+    public class SensoStar2WmbusTests : Ss2uFamilyTests
+    {
+        protected override Generation3 Create(Rig rig) { return new SensoStar2wmbus(rig.MBus); }
+        protected override int Serial { get { return 138; } }
+        protected override int Units { get { return 114; } }
+        protected override int Settings { get { return 170; } }
+        protected override int Tariff { get { return 170; } }
+        protected override int[] States { get { return new[] { SensoStar2wmbus.READSERIALNO, SensoStar2wmbus.READERRORLOG, SensoStar2wmbus.READMONTHVALUES, SensoStar2wmbus.READMONTHVALUESTELEGRAM, SensoStar2wmbus.READTARIFFSETTINGS }; } }
+        protected override void ReadTariff(Generation3 meter) { ((SensoStar2wmbus)meter).ReadReadtarifSettings(1); }
+
+        [Fact]
+        public void ImpulseInputSettings()
+        {
+            using (Rig rig = new Rig(ImpulseScript(176)))
+            {
+                var meter = rig.Watch(new SensoStar2wmbus(rig.MBus));
+                AssertImpulseInputs(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2wmbus.READIMPULSSETTINGS);
+            }
+        }
+    }
+}
