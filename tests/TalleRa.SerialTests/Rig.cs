@@ -21,7 +21,17 @@ namespace TalleRa.Tests
         public readonly MBusCommunicator MBus;
         public readonly List<KeyValuePair<int, object>> Events = new List<KeyValuePair<int, object>>();
 
-        public Rig(params string[] script)
+        public Rig(params string[] script) : this(true, script)
+        {
+        }
+
+        // nur Kabel und Geraet: die Bibliothek oeffnet den Port selbst (Funkempfaenger)
+        public static Rig Cable(params string[] script)
+        {
+            return new Rig(false, script);
+        }
+
+        private Rig(bool openLibrary, string[] script)
         {
             dir = Path.Combine(Path.GetTempPath(), "talleRa-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -30,6 +40,7 @@ namespace TalleRa.Tests
             socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Port + " pty,raw,echo=0,link=" + devicePort) { UseShellExecute = false });
             for (int i = 0; i < 100 && !(File.Exists(Port) && File.Exists(devicePort)); i++) Thread.Sleep(20);
             Device = new ScriptedDevice(devicePort, script);
+            if (!openLibrary) return;
             Serial = new SerialCommunicator();
             Serial.openCOMPort(Port);
             MBus = new MBusCommunicator(Serial);
@@ -79,7 +90,7 @@ namespace TalleRa.Tests
 
         public void Dispose()
         {
-            Serial.closeCOMPort();
+            if (Serial != null) Serial.closeCOMPort();
             Device.Dispose();
             try { socat.Kill(); socat.WaitForExit(2000); } catch { }
             try { Directory.Delete(dir, true); } catch { }

@@ -296,6 +296,7 @@ namespace TalleRa.WMBus {
                     }
 
                     this.bufferPosition -= laenge + 1;
+                    this.parseBuffer_light( calcRSSIType );
                     return;
                 }
             }
@@ -352,6 +353,7 @@ namespace TalleRa.WMBus {
                     i++;
                 }
                 this.bufferPosition                             -= laenge + 1;
+                this.parseBuffer_light( calcRSSIType );
                 return;
             }
             if ( laenge == 0 )
