@@ -31,19 +31,29 @@ namespace DeviceStandIn
 
         public ScriptedDevice(string linkPath, IEnumerable<string> scriptLines)
         {
-            foreach (string raw in scriptLines)
-            {
-                string l = raw.Split('#')[0].Trim();
-                if (l.Length == 0) continue;
-                string[] parts = l.Split(new[] { "->" }, StringSplitOptions.None);
-                string[] pattern = parts[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                List<byte[]> reply = (parts.Length > 1 ? parts[1] : "").Split('|').Select(Hex).ToList();
-                script.Add(new KeyValuePair<string[], List<byte[]>>(pattern, reply));
-            }
+            Load(scriptLines);
             line = new FileStream(linkPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
             reader = new Thread(ReadLoop) { IsBackground = true };
             reader.Start();
             new Thread(AnswerLoop) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Replaces the script (a device whose answers change, e.g. after a mode switch).</summary>
+        public void Load(IEnumerable<string> scriptLines)
+        {
+            lock (script)
+            {
+                script.Clear();
+                foreach (string raw in scriptLines)
+                {
+                    string l = raw.Split('#')[0].Trim();
+                    if (l.Length == 0) continue;
+                    string[] parts = l.Split(new[] { "->" }, StringSplitOptions.None);
+                    string[] pattern = parts[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    List<byte[]> reply = (parts.Length > 1 ? parts[1] : "").Split('|').Select(Hex).ToList();
+                    script.Add(new KeyValuePair<string[], List<byte[]>>(pattern, reply));
+                }
+            }
         }
 
         public static byte[] Hex(string hex)
@@ -92,7 +102,9 @@ namespace DeviceStandIn
                     pending.Clear();
                 }
                 lock (Requests) Requests.Add(request);
-                foreach (var entry in script)
+                List<KeyValuePair<string[], List<byte[]>>> lines;
+                lock (script) lines = script.ToList();
+                foreach (var entry in lines)
                 {
                     if (!Matches(entry.Key, 0, request, 0)) continue;
                     for (int i = 0; i < entry.Value.Count; i++)
