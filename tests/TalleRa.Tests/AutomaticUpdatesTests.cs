@@ -70,6 +70,8 @@ namespace TalleRa.Tests
         {
             using (FtpServer ftp = new FtpServer())
             {
+                // Mono laedt den FTP-Client beim ersten Zugriff; der Updater gibt jedem Download nur 2 s
+                using (WebClient warmup = new WebClient { Proxy = null }) warmup.DownloadData(ftp.Address + "versions_info.txt");
                 var events = new List<KeyValuePair<int, object>>();
                 Updates updates = new Updates("TalleRa", "Zeitueberschreitung", "kein Log", "Lade", "Fertig", "keine Verbindung",
                     "revisions.txt", "updater.sh", "TalleRaTest", "prog", ftp.Address, new[] { "readme.txt", "setup.bin" }, "{PRODUKT}", "unbekannt");
