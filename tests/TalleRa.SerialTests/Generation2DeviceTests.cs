@@ -42,13 +42,9 @@ namespace TalleRa.Tests
         [Fact]
         public void SerialNumberAndErrorLog()
         {
-            using (Rig rig = new Rig(Eeprom(134, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(134)))
             {
-                SensoStarC meter = rig.Watch(new SensoStarC(rig.MBus));
-                meter.ReadSerialNo(1);
-                Assert.Equal("12345678", rig.EventOf(SensoStarC.READSERIALNO));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(SensoStarC.READERRORLOG));
+                Checks.SerialAndErrorLog(rig, rig.Watch(new SensoStarC(rig.MBus)), SensoStarC.READSERIALNO, SensoStarC.READERRORLOG, "12345678");
             }
         }
     }

@@ -159,13 +159,9 @@ namespace TalleRa.Tests
         [Fact]
         public void SerialNumberAndErrorLog()
         {
-            using (Rig rig = new Rig(Eeprom(46, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(46)))
             {
-                WaterStar meter = rig.Watch(new WaterStar(rig.MBus));
-                meter.ReadSerialNo(1);
-                Assert.Equal(12345678, rig.EventOf(WaterStar.READSERIALNO));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(WaterStar.READERRORLOG));
+                Checks.SerialAndErrorLog(rig, rig.Watch(new WaterStar(rig.MBus)), WaterStar.READSERIALNO, WaterStar.READERRORLOG, 12345678);
             }
         }
     }

@@ -92,13 +92,9 @@ namespace TalleRa.Tests
         [Fact]
         public void ErrorLogAndSerialNumber()
         {
-            using (Rig rig = new Rig(Eeprom(134, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(134)))
             {
-                SensoStar2 meter = rig.Watch(new SensoStar2(rig.MBus));
-                meter.ReadSerialNo(1);
-                Assert.Equal("12345678", rig.EventOf(SensoStar2.READSERIALNO));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(SensoStar2.READERRORLOG));
+                Checks.SerialAndErrorLog(rig, rig.Watch(new SensoStar2(rig.MBus)), SensoStar2.READSERIALNO, SensoStar2.READERRORLOG, "12345678");
             }
         }
 

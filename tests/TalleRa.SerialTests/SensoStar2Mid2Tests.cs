@@ -11,13 +11,9 @@ namespace TalleRa.Tests
         [Fact]
         public void ErrorLogAndSerialNumber()
         {
-            using (Rig rig = new Rig(Eeprom(138, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(138)))
             {
-                SENSOSTAR2_MID_2 meter = rig.Watch(new SENSOSTAR2_MID_2(rig.MBus));
-                meter.ReadSerialNo(1);
-                Assert.Equal("12345678", rig.EventOf(SENSOSTAR2_MID_2.READSERIALNO));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(SENSOSTAR2_MID_2.READERRORLOG));
+                Checks.SerialAndErrorLog(rig, rig.Watch(new SENSOSTAR2_MID_2(rig.MBus)), SENSOSTAR2_MID_2.READSERIALNO, SENSOSTAR2_MID_2.READERRORLOG, "12345678");
             }
         }
 
@@ -64,20 +60,11 @@ namespace TalleRa.Tests
         [Fact]
         public void ImpulseInputAndTariffSettings()
         {
-            using (Rig rig = new Rig(
-                Eeprom(176, 4) + " -> " + RspUd(1, "0A 0B 0C 0D"),
-                Cmd(0, 0, 7, 0x15) + " -> " + RspUd(1, Le(123456, 4)),
-                Cmd(0, 0, 8, 0x15) + " -> " + RspUd(1, Le(654321, 4)),
-                Eeprom(170, 6) + " -> " + RspUd(1, "01 02 E8 03 D0 07")))
+            using (Rig rig = new Rig(Checks.ImpulseScript(176).Concat(new[] { Checks.TariffScript(170) }).ToArray()))
             {
                 SENSOSTAR2_MID_2 meter = rig.Watch(new SENSOSTAR2_MID_2(rig.MBus));
-                meter.ReadImpulsInputSettings(1);
-                var imp = (DD_Meter_V01.ImpulsInputSettings)rig.EventOf(SENSOSTAR2_MID_2.READIMPULSSETTINGS);
-                Assert.Equal(0x0D, imp.IMP_Unit2);
-                Assert.Equal(654321ul, imp.impulsregister2);
-                meter.ReadReadtarifSettings(1);
-                var tar = (DD_Meter_V01.TariffRegisterSettings)rig.EventOf(SENSOSTAR2_MID_2.READTARIFFSETTINGS);
-                Assert.Equal(2000, tar.TAR_Level2);
+                Checks.Impulses(rig, () => meter.ReadImpulsInputSettings(1), SENSOSTAR2_MID_2.READIMPULSSETTINGS);
+                Checks.Tariff(rig, () => meter.ReadReadtarifSettings(1), SENSOSTAR2_MID_2.READTARIFFSETTINGS);
             }
         }
     }
@@ -97,13 +84,9 @@ namespace TalleRa.Tests
         [Fact]
         public void ErrorLogAndSerialNumber()
         {
-            using (Rig rig = new Rig(Eeprom(134, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(134)))
             {
-                SensoStar2C meter = rig.Watch(new SensoStar2C(rig.MBus));
-                meter.ReadSerialNo(1);
-                Assert.Equal("12345678", rig.EventOf(SensoStar2C.READSERIALNO));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(SensoStar2C.READERRORLOG));
+                Checks.SerialAndErrorLog(rig, rig.Watch(new SensoStar2C(rig.MBus)), SensoStar2C.READSERIALNO, SensoStar2C.READERRORLOG, "12345678");
             }
         }
 
@@ -147,19 +130,11 @@ namespace TalleRa.Tests
         [Fact]
         public void ImpulseInputTariffSettingsAndTelegramMode()
         {
-            using (Rig rig = new Rig(
-                Eeprom(169, 4) + " -> " + RspUd(1, "0A 0B 0C 0D"),
-                Cmd(0, 0, 7, 0x15) + " -> " + RspUd(1, Le(123456, 4)),
-                Cmd(0, 0, 8, 0x15) + " -> " + RspUd(1, Le(654321, 4)),
-                Eeprom(163, 6) + " -> " + RspUd(1, "01 02 E8 03 D0 07"),
-                Cmd(0, 0, 2, 0x1D) + " -> E5"))
+            using (Rig rig = new Rig(Checks.ImpulseScript(169).Concat(new[] { Checks.TariffScript(163), Cmd(0, 0, 2, 0x1D) + " -> E5" }).ToArray()))
             {
                 SensoStar2C meter = rig.Watch(new SensoStar2C(rig.MBus));
-                meter.ReadImpulsInputSettings(1);
-                var imp = (DD_Meter_V01.ImpulsInputSettings)rig.EventOf(SensoStar2C.READIMPULSSETTINGS);
-                Assert.Equal(123456ul, imp.impulsregister1);
-                meter.ReadReadtarifSettings(1);
-                Assert.Equal(1000, ((DD_Meter_V01.TariffRegisterSettings)rig.EventOf(SensoStar2C.READTARIFFSETTINGS)).TAR_Level1);
+                Checks.Impulses(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2C.READIMPULSSETTINGS);
+                Checks.Tariff(rig, () => meter.ReadReadtarifSettings(1), SensoStar2C.READTARIFFSETTINGS);
                 meter.SetTelegramMode(1, 2);
                 Assert.Equal("CONFIRMED", rig.EventOf(SensoStar2C.SETTELEGRAMMODE));
             }

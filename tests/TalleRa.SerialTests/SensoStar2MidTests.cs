@@ -103,22 +103,11 @@ namespace TalleRa.Tests
         [Fact]
         public void ImpulseInputAndTariffSettings()
         {
-            using (Rig rig = new Rig(
-                Eeprom(169, 4) + " -> " + RspUd(1, "0A 0B 0C 0D"),
-                Cmd(0, 0, 7, 0x15) + " -> " + RspUd(1, Le(123456, 4)),
-                Cmd(0, 0, 8, 0x15) + " -> " + RspUd(1, Le(654321, 4)),
-                Eeprom(163, 6) + " -> " + RspUd(1, "01 02 E8 03 D0 07")))
+            using (Rig rig = new Rig(Checks.ImpulseScript(169).Concat(new[] { Checks.TariffScript(163) }).ToArray()))
             {
                 SensoStar2_MID meter = rig.Watch(new SensoStar2_MID(rig.MBus));
-                meter.ReadImpulsInputSettings(1);
-                var imp = (DD_Meter_V01.ImpulsInputSettings)rig.EventOf(SensoStar2_MID.READIMPULSSETTINGS);
-                Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C, 0x0D }, new[] { imp.IMP_IWRT1, imp.IMP_Unit1, imp.IMP_IWRT2, imp.IMP_Unit2 });
-                Assert.Equal(123456ul, imp.impulsregister1);
-                Assert.Equal(654321ul, imp.impulsregister2);
-
-                meter.ReadReadtarifSettings(1);
-                var tar = (DD_Meter_V01.TariffRegisterSettings)rig.EventOf(SensoStar2_MID.READTARIFFSETTINGS);
-                Assert.Equal(new[] { 1, 2, 1000, 2000 }, new int[] { tar.TAR_Option1, tar.TAR_Option2, tar.TAR_Level1, tar.TAR_Level2 });
+                Checks.Impulses(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2_MID.READIMPULSSETTINGS);
+                Checks.Tariff(rig, () => meter.ReadReadtarifSettings(1), SensoStar2_MID.READTARIFFSETTINGS);
             }
         }
 

@@ -22,26 +22,19 @@ namespace TalleRa.Tests
         [Fact]
         public void SerialNumberAndErrorLog()
         {
-            using (Rig rig = new Rig(Eeprom(Serial, 4) + " -> " + RspUd(1, Le(12345678, 4)), Eeprom(801, 50) + " -> " + RspUd(1, Generation2Tests.ErrorLog())))
+            using (Rig rig = new Rig(Checks.SerialAndErrorLogScript(Serial)))
             {
-                Generation3 meter = rig.Watch(Create(rig));
-                meter.ReadSerialNo(1);
-                Assert.Equal("12345678", rig.EventOf(States[0]));
-                meter.ReadErrorLog(1);
-                Generation2Tests.AssertErrorLog(rig.EventOf(States[1]));
+                Checks.SerialAndErrorLog(rig, rig.Watch(Create(rig)), States[0], States[1], "12345678");
             }
         }
 
         [Fact]
         public void TariffSettings()
         {
-            using (Rig rig = new Rig(Eeprom(Tariff, 6) + " -> " + RspUd(1, "01 02 E8 03 D0 07")))
+            using (Rig rig = new Rig(Checks.TariffScript(Tariff)))
             {
                 Generation3 meter = rig.Watch(Create(rig));
-                ReadTariff(meter);
-                var tar = (DD_Meter_V01.TariffRegisterSettings)rig.EventOf(States[4]);
-                Assert.Equal(1000, tar.TAR_Level1);
-                Assert.Equal(2000, tar.TAR_Level2);
+                Checks.Tariff(rig, () => ReadTariff(meter), States[4]);
             }
         }
 
@@ -92,21 +85,6 @@ namespace TalleRa.Tests
                 MidData.AssertTariffs(mv);
             }
         }
-
-        // Impulseingaenge: Einstellungen, dann beide Register per ReadCurrentValues 7 und 8
-        protected static void AssertImpulseInputs(Rig rig, System.Action read, int state)
-        {
-            read();
-            var imp = (DD_Meter_V01.ImpulsInputSettings)rig.EventOf(state);
-            Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C, 0x0D }, new[] { imp.IMP_IWRT1, imp.IMP_Unit1, imp.IMP_IWRT2, imp.IMP_Unit2 });
-            Assert.Equal(123456ul, imp.impulsregister1);
-            Assert.Equal(654321ul, imp.impulsregister2);
-        }
-
-        protected static string[] ImpulseScript(int address)
-        {
-            return new[] { Eeprom(address, 4) + " -> " + RspUd(1, "0A 0B 0C 0D"), Cmd(0, 0, 7, 0x15) + " -> " + RspUd(1, Le(123456, 4)), Cmd(0, 0, 8, 0x15) + " -> " + RspUd(1, Le(654321, 4)) };
-        }
     }
 
     public class SensoStar2UTests : Ss2uFamilyTests
@@ -140,10 +118,10 @@ namespace TalleRa.Tests
         [Fact]
         public void ImpulseInputSettings()
         {
-            using (Rig rig = new Rig(ImpulseScript(156)))
+            using (Rig rig = new Rig(Checks.ImpulseScript(156)))
             {
                 var meter = rig.Watch(new SensoStar2U_MID(rig.MBus));
-                AssertImpulseInputs(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2U_MID.READIMPULSSETTINGS);
+                Checks.Impulses(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2U_MID.READIMPULSSETTINGS);
             }
         }
     }
@@ -161,10 +139,10 @@ namespace TalleRa.Tests
         [Fact]
         public void ImpulseInputSettings()
         {
-            using (Rig rig = new Rig(ImpulseScript(176)))
+            using (Rig rig = new Rig(Checks.ImpulseScript(176)))
             {
                 var meter = rig.Watch(new SensoStar2wmbus(rig.MBus));
-                AssertImpulseInputs(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2wmbus.READIMPULSSETTINGS);
+                Checks.Impulses(rig, () => meter.ReadImpulsInputSettings(1), SensoStar2wmbus.READIMPULSSETTINGS);
             }
         }
     }
