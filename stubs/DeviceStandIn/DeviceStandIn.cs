@@ -16,7 +16,7 @@ namespace DeviceStandIn
 {
     public sealed class ScriptedDevice : IDisposable
     {
-        private const int QuietGapMs = 60;
+        private const int QuietGapMs = 20;
         private const int ChunkPauseMs = 100;
 
         private readonly List<KeyValuePair<string[], List<byte[]>>> script = new List<KeyValuePair<string[], List<byte[]>>>();

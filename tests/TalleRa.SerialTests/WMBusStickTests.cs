@@ -38,14 +38,14 @@ namespace TalleRa.Tests
             return wm;
         }
 
-        private static void WaitFor(List<OMS_Telegramm> received, int count, int timeoutMs = 8000)
+        private static void WaitFor(Rig rig, List<OMS_Telegramm> received, int count, int timeoutMs = 8000)
         {
             for (int i = 0; i < timeoutMs / 20; i++)
             {
                 lock (received) if (received.Count >= count) return;
                 Thread.Sleep(20);
             }
-            lock (received) Assert.True(received.Count >= count, "telegrams: " + received.Count);
+            lock (received) Assert.True(received.Count >= count, "telegrams: " + received.Count + ", requests: " + string.Join(" | ", rig.Requests().Take(6)));
         }
 
         // der Aufrufer entschluesselt bzw. wertet jedes Telegramm selbst aus
@@ -67,11 +67,11 @@ namespace TalleRa.Tests
 
                 // zwei Telegramme in einem Block, dann eine verspaetete Quittung vor dem dritten, dann das vierte
                 rig.Device.Send(Hex(Telegram(Plain) + " " + Telegram(Encrypted)));
-                WaitFor(received, 2);
+                WaitFor(rig, received, 2);
                 rig.Device.Send(Hex("FF 89 01 00 77 " + Telegram(Plain, "30")));
-                WaitFor(received, 3);
+                WaitFor(rig, received, 3);
                 rig.Device.Send(Hex(Telegram(Plain, "20")));
-                WaitFor(received, 4);
+                WaitFor(rig, received, 4);
                 wm.closeConnection();
 
                 Assert.Equal(new[] { "1234.567", "77.9" }, Values(received[0]));
@@ -118,7 +118,7 @@ namespace TalleRa.Tests
                 wm.setMode(MUC.T2_MODE);
                 Thread.Sleep(300);
                 rig.Device.Send(Hex(Telegram(Plain) + " " + Telegram(Plain, "30")));
-                WaitFor(received, 2);
+                WaitFor(rig, received, 2);
                 wm.closeConnection();
                 Assert.Equal(new[] { "1234.567", "77.9" }, Values(received[1]));
                 Assert.Equal("FF 00 01 00 FE", rig.Requests()[0]);
@@ -137,7 +137,7 @@ namespace TalleRa.Tests
                 WMBus_Function wm = Function(rig, 3, received);
                 wm.setCalcRSSIMeter(true);
                 Assert.True(wm.openConnection(rig.Port));
-                WaitFor(received, 1);
+                WaitFor(rig, received, 1);
                 wm.closeConnection();
                 Thread.Sleep(500);
 
@@ -159,7 +159,7 @@ namespace TalleRa.Tests
                 Thread.Sleep(300);
                 string telegram = Telegram(Plain);
                 rig.Device.Send(Hex("68 " + telegram + " 16"));
-                WaitFor(received, 1);
+                WaitFor(rig, received, 1);
                 wm.closeConnection();
                 Assert.Equal(new[] { "1234.567", "77.9" }, Values(received[0]));
                 Assert.Equal("-32 dbm", received[0].RSSI);
