@@ -70,16 +70,23 @@ namespace TalleRa.Tests
         {
             using (FtpServer ftp = new FtpServer())
             {
-                // Mono laedt den FTP-Client beim ersten Zugriff; der Updater gibt jedem Download nur 2 s
-                using (WebClient warmup = new WebClient { Proxy = null }) warmup.DownloadData(ftp.Address + "versions_info.txt");
+                // Mono uebersetzt den FTP-Client beim ersten Zugriff; der Updater gibt jedem Download nur 2 s
+                FtpWebRequest size = (FtpWebRequest)WebRequest.Create(ftp.Address + "versions_info.txt");
+                size.Method = WebRequestMethods.Ftp.GetFileSize;
+                size.Proxy = null;
+                size.GetResponse().Close();
+                using (WebClient warmup = new WebClient { Proxy = null })
+                    warmup.DownloadFileTaskAsync(new Uri(ftp.Address + "versions_info.txt"), Path.Combine(ftp.Root, "warmup.txt")).Wait();
                 var events = new List<KeyValuePair<int, object>>();
                 Updates updates = new Updates("TalleRa", "Zeitueberschreitung", "kein Log", "Lade", "Fertig", "keine Verbindung",
                     "revisions.txt", "updater.sh", "TalleRaTest", "prog", ftp.Address, new[] { "readme.txt", "setup.bin" }, "{PRODUKT}", "unbekannt");
                 updates.eUpdateEvent += (sender, state, data1, data2) => { lock (events) events.Add(new KeyValuePair<int, object>(state, data1)); };
                 Func<int, bool> seen = state => { lock (events) return events.Any(e => e.Key == state); };
-                Func<int, bool> wait = state => { for (int i = 0; i < 100 && !seen(state); i++) Thread.Sleep(100); return seen(state); };
+                Func<int, bool> wait = state => { for (int i = 0; i < 50 && !seen(state); i++) Thread.Sleep(100); return seen(state); };
 
-                Assert.True(wait(Updates.VERSION_READED), string.Join(" | ", events.Select(e => e.Key + ":" + e.Value)));
+                // wie die regelmaessige Pruefung des Updaters: nach einer Zeitueberschreitung erneut nachsehen
+                for (int i = 0; i < 3 && !wait(Updates.VERSION_READED); i++) updates.startSchedulerCheckUpdates();
+                Assert.True(seen(Updates.VERSION_READED), string.Join(" | ", events.Select(e => e.Key + ":" + e.Value)));
                 Assert.Equal("9.9.9.9", updates.getServerVersion());
                 Assert.True(updates.checkifUpdateIsAvailable());
                 Assert.True(wait(Updates.REVISIONS_LOG_DOWNLOADED));
