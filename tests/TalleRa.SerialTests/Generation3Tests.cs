@@ -117,10 +117,7 @@ namespace TalleRa.Tests
         [Fact]
         public void MonthValuesByTelegramInTwoPartsThroughAGeneration2Reference()
         {
-            // Teil 1: Stichtage, Monate 1-8, Datum und unteres Volumenwort von Monat 9; Teil 2: Rest von Monat 9, Monate 10-18
-            string part1 = SensoStarCTests.Line("1F 3C", 1000) + SensoStarCTests.Line("1E 36", 900) + string.Concat(Enumerable.Range(1, 8).Select(i => SensoStarCTests.Line("3C 32", i))) + "3C 32 09 00";
-            string part2 = "00 00 " + Le(18, 4) + " " + Le(27, 4) + " " + string.Concat(Enumerable.Range(10, 9).Select(i => SensoStarCTests.Line("3C 32", i)));
-            using (Rig rig = new Rig(Cmd(0, 0, 0, 0x4F) + " -> " + RspUd(1, part1), Cmd(0, 0, 1, 0x4F) + " -> " + RspUd(1, part2)))
+            using (Rig rig = new Rig(Cmd(0, 0, 0, 0x4F) + " -> " + RspUd(1, MidData.TelegramPart1()), Cmd(0, 0, 1, 0x4F) + " -> " + RspUd(1, MidData.TelegramPart2())))
             {
                 Generation2 meter = rig.Watch(new SensoStar2(rig.MBus));
                 meter.ReadMonthValuesTelegram(1);

@@ -35,7 +35,7 @@ namespace TalleRa.Tests
             return counts.Select(n => { string part = string.Join(" ", bytes.Skip(pos).Take(n)); pos += n; return part; }).ToArray();
         }
 
-        // Teil 1 und 2 der Monatswerte per Telegramm (wie SensoStar2)
+        // Teil 1 und 2 der Monatswerte per Telegramm (wie SensoStar2): Stichtage, Monate 1-8, Datum und unteres Volumenwort von Monat 9; Rest von Monat 9, Monate 10-18
         public static string TelegramPart1()
         {
             return SensoStarCTests.Line("1F 3C", 1000) + SensoStarCTests.Line("1E 36", 900) + string.Concat(Enumerable.Range(1, 8).Select(i => SensoStarCTests.Line("3C 32", i))) + "3C 32 09 00";
@@ -44,6 +44,31 @@ namespace TalleRa.Tests
         public static string TelegramPart2()
         {
             return "00 00 " + Le(18, 4) + " " + Le(27, 4) + " " + string.Concat(Enumerable.Range(10, 9).Select(i => SensoStarCTests.Line("3C 32", i)));
+        }
+
+        // Monatswerte ueber sieben EEPROM-Lesungen: zwei Monatstabellen, Tariftabelle ab 1000, Einheiten, Einstellungen
+        public static string[] SevenEepromReads(string table1, string table2, int units, int settings, int settingsLength)
+        {
+            return new[] {
+                Eeprom(400, 140) + " -> " + RspUd(1, table1),
+                Eeprom(540, 141) + " -> " + RspUd(1, table2),
+                Eeprom(1000, 144) + " -> " + RspUd(1, Tariffs(-2, 7)),
+                Eeprom(1144, 144) + " -> " + RspUd(1, Tariffs(7, 16)),
+                Eeprom(1288, 32) + " -> " + RspUd(1, Tariffs(16, 18)),
+                Eeprom(units, 4) + " -> " + RspUd(1, "03 00 05 00"),
+                Eeprom(settings, settingsLength) + " -> " + RspUd(1, "01 02 E8 03 D0 07 0A 0B 0C 0D") };
+        }
+
+        // Monatswerte per Telegramm in fuenf Teilen (Monate, dann die Tariftabelle)
+        public static string[] FivePartTelegram()
+        {
+            string[] tariffs = Split(Tariffs(-2, 18), 140, 140, 40);
+            return new[] {
+                Cmd(0, 0, 0, 0x4F) + " -> " + RspUd(1, Stichtage() + Months(1, 9)),
+                Cmd(0, 0, 1, 0x4F) + " -> " + RspUd(1, Months(9, 19)),
+                Cmd(0, 0, 2, 0x4F) + " -> " + RspUd(1, tariffs[0]),
+                Cmd(0, 0, 3, 0x4F) + " -> " + RspUd(1, tariffs[1]),
+                Cmd(0, 0, 4, 0x4F) + " -> " + RspUd(1, tariffs[2]) };
         }
 
         // Stichtage -1 und -2, Monate 0..17
@@ -60,14 +85,7 @@ namespace TalleRa.Tests
         [Fact]
         public void MonthValuesOverSevenEepromReads()
         {
-            using (Rig rig = new Rig(
-                Eeprom(400, 140) + " -> " + RspUd(1, SensoStar2Tests.FirstTable()),
-                Eeprom(540, 141) + " -> " + RspUd(1, SensoStar2Tests.SecondTable()),
-                Eeprom(1000, 144) + " -> " + RspUd(1, MidData.Tariffs(-2, 7)),
-                Eeprom(1144, 144) + " -> " + RspUd(1, MidData.Tariffs(7, 16)),
-                Eeprom(1288, 32) + " -> " + RspUd(1, MidData.Tariffs(16, 18)),
-                Eeprom(114, 4) + " -> " + RspUd(1, "03 00 05 00"),
-                Eeprom(163, 10) + " -> " + RspUd(1, "01 02 E8 03 D0 07 0A 0B 0C 0D")))
+            using (Rig rig = new Rig(MidData.SevenEepromReads(SensoStar2Tests.FirstTable(), SensoStar2Tests.SecondTable(), 114, 163, 10)))
             {
                 SensoStar2_MID meter = rig.Watch(new SensoStar2_MID(rig.MBus));
                 meter.ReadMonthValues(1);

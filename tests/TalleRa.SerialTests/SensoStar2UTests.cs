@@ -41,14 +41,7 @@ namespace TalleRa.Tests
         [Fact]
         public void MonthValuesOverSevenEepromReads()
         {
-            using (Rig rig = new Rig(
-                Eeprom(400, 140) + " -> " + RspUd(1, SensoStar2Tests.FirstTable()),
-                Eeprom(540, 141) + " -> " + RspUd(1, SensoStar2Tests.SecondTable()),
-                Eeprom(1000, 144) + " -> " + RspUd(1, MidData.Tariffs(-2, 7)),
-                Eeprom(1144, 144) + " -> " + RspUd(1, MidData.Tariffs(7, 16)),
-                Eeprom(1288, 32) + " -> " + RspUd(1, MidData.Tariffs(16, 18)),
-                Eeprom(Units, 4) + " -> " + RspUd(1, "03 00 05 00"),
-                Eeprom(Settings, Settings == 148 ? 6 : 10) + " -> " + RspUd(1, "01 02 E8 03 D0 07 0A 0B 0C 0D")))
+            using (Rig rig = new Rig(MidData.SevenEepromReads(SensoStar2Tests.FirstTable(), SensoStar2Tests.SecondTable(), Units, Settings, Settings == 148 ? 6 : 10)))
             {
                 Generation3 meter = rig.Watch(Create(rig));
                 meter.ReadMonthValues(1);
@@ -70,13 +63,7 @@ namespace TalleRa.Tests
         [Fact]
         public void MonthValuesByTelegramInFiveParts()
         {
-            string[] tariffs = MidData.Split(MidData.Tariffs(-2, 18), 140, 140, 40);
-            using (Rig rig = new Rig(
-                Cmd(0, 0, 0, 0x4F) + " -> " + RspUd(1, MidData.Stichtage() + MidData.Months(1, 9)),
-                Cmd(0, 0, 1, 0x4F) + " -> " + RspUd(1, MidData.Months(9, 19)),
-                Cmd(0, 0, 2, 0x4F) + " -> " + RspUd(1, tariffs[0]),
-                Cmd(0, 0, 3, 0x4F) + " -> " + RspUd(1, tariffs[1]),
-                Cmd(0, 0, 4, 0x4F) + " -> " + RspUd(1, tariffs[2])))
+            using (Rig rig = new Rig(MidData.FivePartTelegram()))
             {
                 Generation3 meter = rig.Watch(Create(rig));
                 meter.ReadMonthValuesTelegram(1);
