@@ -113,16 +113,18 @@ namespace TalleRa.Tests
         }
 
         [Theory]
-        [InlineData(12)]
-        [InlineData(40)]
-        [InlineData(60)]
-        public void HalfMonthValuesArePlacedAtTheirPositions(int total)
+        [InlineData(12, 1)]
+        [InlineData(40, 1)]
+        [InlineData(60, 1)]
+        [InlineData(37, 0)]
+        public void HalfMonthValuesArePlacedAtTheirPositions(int total, byte all)
         {
-            // Teile von oben: jeweils die 30 neuesten noch fehlenden Werte
+            // Teile von oben: jeweils die 30 neuesten noch fehlenden Werte; ohne "alle" nur die 30 neuesten
+            int lines = all == 1 ? total : Math.Min(30, total);
             // REQ_UD2: heutiges Datum 20.06.2025 an Byte 4, Anzahl Werte an Byte 32; Wert an Position p = 1000 + p
             string header = "00 00 00 00 34 36 " + string.Join(" ", Enumerable.Repeat("00", 26)) + " " + Le(total, 2);
             var script = new System.Collections.Generic.List<string> { "* 10 ?? 01 ?? 16 -> " + RspUd(1, header) };
-            for (int top = total; top > 0; top -= 30)
+            for (int top = total; top > total - lines; top -= 30)
             {
                 int count = Math.Min(30, top), index = top - count;
                 string values = string.Join(" ", Enumerable.Range(index + 1, count).Select(p => Le(1000 + p, 3)));
@@ -131,12 +133,12 @@ namespace TalleRa.Tests
             using (Rig rig = new Rig(script.ToArray()))
             {
                 var hca = Hca(rig);
-                hca.ReadMonthValues(1, 1);
+                hca.ReadMonthValues(1, all);
                 var mv = (DD_HCAe2.MonthValues)rig.EventOf(Heizkostenverteiler_HCAe2.READMONTHVALUES);
-                Assert.Equal(Enumerable.Range(1, total).Select(p => (uint)(1000 + p)), mv.values.Select(v => v.Units));
-                Assert.Equal(new DateTime(2025, 6, 14), mv.values[total - 1].Date);
-                Assert.Equal(new DateTime(2025, 5, 31), mv.values[total - 2].Date);
-                Assert.Equal(1 + (total + 29) / 30, rig.Requests().Count);
+                Assert.Equal(Enumerable.Range(total - lines + 1, lines).Select(p => (uint)(1000 + p)), mv.values.Select(v => v.Units));
+                Assert.Equal(new DateTime(2025, 6, 14), mv.values[lines - 1].Date);
+                Assert.Equal(new DateTime(2025, 5, 31), mv.values[lines - 2].Date);
+                Assert.Equal(1 + (lines + 29) / 30, rig.Requests().Count);
             }
         }
     }

@@ -5,6 +5,9 @@ using Xunit;
 
 namespace TalleRa.Tests
 {
+    // Der Scan wartet auf das E5 zur Selektion; parallel laufende Testklassen verzoegern es, daher allein und mit Reserve
+    [CollectionDefinition(nameof(MBusScanTests), DisableParallelization = true)]
+    [Collection(nameof(MBusScanTests))]
     public class MBusScanTests
     {
         private static readonly string[] Local = { "M-Bus", "nicht gefunden", "Adresse", "Sekundaeradresse", "Auslesen" };
@@ -47,8 +50,8 @@ namespace TalleRa.Tests
                 "10 ?? FD ?? 16 -> " + TestData.RspUd(1, TestData.Records)))
             {
                 MBus_Scan scan = Scan(rig);
-                scan.StartSecondaryAdressScan("123456FF", "123457FF", 400);
-                rig.EventOf(MBus_Scan.SECOND_SCAN_STOPPED, 20000);
+                scan.StartSecondaryAdressScan("123456FF", "123457FF", 1000);
+                rig.EventOf(MBus_Scan.SECOND_SCAN_STOPPED, 40000);
 
                 var found = All(rig, MBus_Scan.DEVICE_FOUND).Cast<MBus_Scan.DeviceData>().ToList();
                 Assert.Single(found);

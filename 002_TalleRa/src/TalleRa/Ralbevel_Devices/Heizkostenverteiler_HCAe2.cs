@@ -147,6 +147,7 @@ namespace TalleRa.Ralbevel_Devices
                                     monthvalues.values[i].Line = (i + 1);
                                 }
                                 ReadMonthValuesPart(adress, (byte)(u16MonthPos - (u16Total)), (byte)(u16Total));
+                                u16MonthPos = u16Total;
                                 endStep = 2;
                             }
 

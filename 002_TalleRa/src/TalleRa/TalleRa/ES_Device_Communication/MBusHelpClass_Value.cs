@@ -25,7 +25,7 @@ namespace TalleRa.ES_Device_Communication
 
             switch (dataCode)
             {
-                // Integer, little endian mit Vorzeichen
+                // Integer, little endian mit Vorzeichen (binaer ohne)
                 case 0x01:
                 case 0x02:
                 case 0x03:
@@ -38,7 +38,7 @@ namespace TalleRa.ES_Device_Communication
                     {
                         value = (value << 8) | b[i];
                     }
-                    if (length < 8 && (b[length - 1] & 0x80) > 0)
+                    if (length < 8 && mbBinary != 1 && (b[length - 1] & 0x80) > 0)
                     {
                         value -= 1L << (length * 8);
                     }
