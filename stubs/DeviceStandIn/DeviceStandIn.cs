@@ -66,6 +66,7 @@ namespace DeviceStandIn
         {
             lock (line)
             {
+                if (!running) return; // disposed: the line is closed
                 line.Write(data, 0, data.Length);
                 line.Flush();
             }
@@ -133,7 +134,7 @@ namespace DeviceStandIn
         public void Dispose()
         {
             running = false;
-            line.Dispose();
+            lock (line) line.Dispose();
         }
     }
 }
