@@ -180,7 +180,7 @@ namespace TalleRa.Functions
         {
             tiNoDevice.Enabled = false;
             retryTimes++;
-            if (retryTimes > 3)
+            if (retryTimes > 3 || (communicationState != READOUTDATALOGGER_EEPROM && communicationState != READOUTDATALOGGER_TELEGRAM))
             {
                 if (eDataLoggerDataReceived != null)
                 {
@@ -208,6 +208,12 @@ namespace TalleRa.Functions
             retryTimes = 0;
             if (data.Equals(DD_General.D_NOANSWER))
             {
+                if (eDataLoggerDataReceived != null)
+                {
+                    eDataLoggerDataReceived(this, this.communicationState, DD_General.D_NOANSWER);
+                }
+                communicationStateInternal = DEFAULT;
+                this.communicationState = DEFAULT;
                 return;
             }
             switch (communicationState)

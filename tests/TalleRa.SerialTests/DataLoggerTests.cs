@@ -51,6 +51,11 @@ namespace TalleRa.Tests
                 Logger(rig).readDataLoggerOptions(1, 0);
                 rig.EventOf(DataLogger.NO_DATALOGGER);
             }
+            using (Rig rig = new Rig())
+            {
+                Logger(rig).readDataLoggerOptions(1, 0);
+                Assert.Equal("TIMEOUT", rig.EventOf(DataLogger.READDATALOGGEROPTIONS, 9000));
+            }
         }
 
         [Fact]
