@@ -50,6 +50,12 @@ namespace TalleRa.Tests
                 Assert.Equal(Generation1.READOUTDEVICE, ev.Key);
                 Assert.Equal("12345678", ((Datensatz_Objects)ev.Value).DataLines[0].Value);
                 Assert.Equal(new[] { "10 40 FF 3F 16", TestData.Frame("53 FD 52 78 56 34 12 FF FF FF FF"), "10 7B FD 78 16" }, rig.Requests());
+
+                // gespeicherter Aufruf mit 18 Argumenten: sie werden in der Reihenfolge der Parameter uebergeben
+                rig.MBus.setSlaveSelect(true, "12345678");
+                rig.MBus.SetImpulseInputs4(0x1234, 1, 2, 100, 3, 4, 200, 5, 6, 300, 7, 8, 400, 0xFD, 0, 0, 0, 0);
+                for (int i = 0; i < 200 && rig.Requests().Count < 6; i++) System.Threading.Thread.Sleep(20);
+                Assert.Contains("53 FD 51 0F 34 12 01 1A 01 02 64 00 03 04 C8 00 00 00 00 00 05 06 2C 01 07 08 90 01", rig.Requests().Last());
             }
         }
     }

@@ -1079,7 +1079,7 @@ namespace TalleRa.ES_Device_Communication
 
         public bool SetImpulseInputs4(ushort  PsnPassword, byte  PbIWRT1, byte  PbUnit1, ushort  PsnValue1, byte  PbIWRT2, byte  PbUnit2, ushort  PsnValue2, byte  PbIWRT3, byte  PbUnit3, ushort  PsnValue3,  byte  PbIWRT4,  byte  PbUnit4,  ushort  PsnValue4,  byte  PbAdress, ushort  PsnValue1_high, ushort  PsnValue2_high, ushort  PsnValue3_high, ushort  PsnValue4_high)
         {
-            object[] param = new object[] { PsnPassword, PbIWRT1, PbUnit1, PsnValue1, PbIWRT2, PbUnit2, PsnValue2, PbAdress, PsnValue1_high, PsnValue2_high, PbIWRT3, PbUnit3, PsnValue3, PbIWRT4, PbUnit4, PsnValue4, PsnValue3_high, PsnValue4_high };
+            object[] param = new object[] { PsnPassword, PbIWRT1, PbUnit1, PsnValue1, PbIWRT2, PbUnit2, PsnValue2, PbIWRT3, PbUnit3, PsnValue3, PbIWRT4, PbUnit4, PsnValue4, PbAdress, PsnValue1_high, PsnValue2_high, PsnValue3_high, PsnValue4_high };
             if(doSlaveSelect(System.Reflection.MethodBase.GetCurrentMethod(), param))
             {
                 byte[] bDaten;
