@@ -252,6 +252,7 @@ namespace TalleRa.WMBus.Hardware
 
         public override void setBaudrate(int baudrate)
         {
+            this.baudrate = baudrate;
             serialPort.setBaudrate(baudrate);
         }
 
@@ -262,7 +263,7 @@ namespace TalleRa.WMBus.Hardware
                 workBuffer = false;
                 serialPort.setReadTimeout(-1);
                 OMSMode = mode;
-                while (myListenThread.IsAlive)
+                while (myListenThread != null && myListenThread.IsAlive)
                 {
                     Thread.Sleep(10);
                 }
@@ -273,6 +274,7 @@ namespace TalleRa.WMBus.Hardware
                 try
                 {
                     serialPort.setReadTimeout(200);
+                    ti_timeOut_OpenConnection.Start();
                     state = 0;
                     counter3 = 0;
                     doConfig = true;

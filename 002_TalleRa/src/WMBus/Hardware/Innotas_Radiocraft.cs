@@ -320,6 +320,7 @@ namespace TalleRa.WMBus.Hardware
 
         public override void setBaudrate(int baudrate)
         {
+            this.baudrate = baudrate;
             serialPort.setBaudrate(baudrate);
         }
 
