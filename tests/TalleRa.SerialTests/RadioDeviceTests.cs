@@ -130,6 +130,11 @@ namespace TalleRa.Tests
                 Assert.Equal("E5", rig.EventOf(Innotas_HKV.WRITERADIOCONFIG));
                 Assert.Contains("77 77 1C 09 22 11 3C 00", rig.Requests()[4]);
             }
+            using (Rig rig = new Rig())
+            {
+                Hkv(rig).ResetBillingData();
+                Assert.Equal("TIMEOUT", rig.EventOf(Innotas_HKV.RESETBILLINGDATA, 9000));
+            }
         }
     }
 }

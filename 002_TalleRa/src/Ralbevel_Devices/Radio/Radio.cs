@@ -714,7 +714,7 @@ namespace TalleRa.Ralbevel_Devices.Radio
 				this.tiRetry.Enabled = false;
 				if (RetryCounter++ >= this.Retries)
 				{
-					On_eDeviceDataReceived(sender, this.communicationState, DeviceDefinitions.DD_General.D_NOANSWER);
+					On_eDeviceDataReceived(sender, this.communicationState != 0 ? this.communicationState : this.communicationState_Write, DeviceDefinitions.DD_General.D_NOANSWER);
 					return;
 				}
 				switch (this.communicationState_Write)

@@ -306,7 +306,7 @@ namespace TalleRa.Ralbevel_Devices
         {
             this.tiNoDevice.Enabled = false;
             this.mbus_Communicator.setIgnoreCommandTelegramm(true);
-            On_eDeviceDataReceived(this, this.communicationState, DD_General.D_NOANSWER);        //Objekt: kein Telegramm zurückerhalten
+            On_eDeviceDataReceived(this, this.communicationState != 0 ? this.communicationState : this.communicationState_Write, DD_General.D_NOANSWER);        //Objekt: kein Telegramm zurückerhalten
             this.communicationState = 0;
             this.communicationState_Write = 0;
             this.internal_mode = false;

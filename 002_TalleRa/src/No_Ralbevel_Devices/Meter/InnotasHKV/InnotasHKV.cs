@@ -68,7 +68,7 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
 
 			mbus_Communicator.setIgnoreCommandTelegramm(true);
 
-			On_eDeviceDataReceived(this, communicationState, DD_General.D_NOANSWER);
+			On_eDeviceDataReceived(this, communicationState != 0 ? communicationState : communicationState_Write, DD_General.D_NOANSWER);
 
 			//Timeout
 			communicationState = 0;
