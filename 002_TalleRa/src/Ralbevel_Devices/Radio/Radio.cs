@@ -726,6 +726,10 @@ namespace TalleRa.Ralbevel_Devices.Radio
 						this.tiRetry.Enabled = true;
 						WriteRadioConfig2_Step(this.adress, this.radioconfig, this.currentStep); 
 						break;
+					case WRITERADIOCONFIG1:
+						this.tiRetry.Enabled = true;
+						WriteRadioConfig1_Step(this.adress, this.radioconfig, this.radioPassword, this.radiooption, this.currentStep);
+						break;
 				}
 
 
@@ -771,14 +775,10 @@ namespace TalleRa.Ralbevel_Devices.Radio
 
             public void saveSetup(RadioSetups radiosettings, string pathfilename)
             {
-                try
+                using (TextWriter WriteFileStream = new StreamWriter(pathfilename))
                 {
-                    TextWriter WriteFileStream = new StreamWriter(pathfilename);
                     SerializerObj.Serialize(WriteFileStream, radiosettings);
                     WriteFileStream.Close();
-                }
-                catch
-                {
                 }
             }
 

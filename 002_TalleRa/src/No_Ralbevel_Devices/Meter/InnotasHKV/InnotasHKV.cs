@@ -347,14 +347,10 @@ namespace TalleRa.No_Ralbevel_Devices.Meter.Innotas_HKV
 		public void saveSetup(RadioSetups radiosettings, String pathfilename)
 		{
 			/* Save config into file */
-			try
+			using (System.IO.TextWriter w = new System.IO.StreamWriter(pathfilename))
 			{
-				System.IO.TextWriter w = new System.IO.StreamWriter(pathfilename);
 				SerializerObj.Serialize(w, radiosettings);
 				w.Close();
-			}
-			catch
-			{
 			}
 		}
 
