@@ -89,7 +89,7 @@ namespace TalleRa.Ralbevel_Devices
                             #region 31106
                             case SensoStar2_MID.READMONTHVALUES_1:
                                 // handle answer
-                                monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 9);
+                                monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 8);
 
                                 // send result
                                 On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)currentStep, (byte)endStep });

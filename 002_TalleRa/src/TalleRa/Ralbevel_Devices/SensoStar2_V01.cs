@@ -117,7 +117,7 @@ namespace TalleRa.Ralbevel_Devices
                                 switch (internal_commuciationState)
                                 {
                                     case READMONTHVALUES_1:
-                                        this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true, false, 0, 9);
+                                        this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true, false, 0, 8);
 
                                         this.On_eDeviceDataReceived(sender, SensoStar2.STEP, new byte[] { (byte)this.currentStep, (byte)this.endStep });
                                         this.ReadMonthValues2(this.adress);
