@@ -191,7 +191,7 @@ namespace TalleRa.Ralbevel_Devices
                             switch (internal_commuciationState)
                             {
                                 case READMONTHVALUES_1:
-                                    monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 9);
+                                    monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 8);
                                     On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)currentStep, (byte)endStep });
                                     ReadMonthValues2(adress);
                                     break;
