@@ -143,6 +143,15 @@ namespace TalleRa.Automatic_Updates
         {
             tiTimout.Stop();
 
+            // download cancelled or failed, stop the current sequence
+            if (e.Cancelled || e.Error != null)
+            {
+                state = DEFAULT;
+                if (e.Error != null && eUpdateEvent != null)
+                    eUpdateEvent(this, STATUS_INFO, message5, null);
+                return;
+            }
+
             // download programm, install download files
             if (state == UPDATEPROGRAMM)
                 downloadFiles();
@@ -161,6 +170,9 @@ namespace TalleRa.Automatic_Updates
         /// <param name="e"></param>
         public void webClient_DownloadProgressChanged(Object sender, DownloadProgressChangedEventArgs e)
         {
+            // download is progressing, restart timeout
+            tiTimout.Stop();
+            tiTimout.Start();
             if (eUpdateEvent != null)
                 eUpdateEvent(this, PROGRESS_INFO, e, fileLength);
         }
@@ -198,9 +210,9 @@ namespace TalleRa.Automatic_Updates
             try
             {
                 // convert version information server
-                int serVersion = int.Parse(serverVersion.Replace(".", ""));
+                Version serVersion = new Version(serverVersion.Trim());
                 // convert version information local
-                int verVersion = int.Parse(getProgrammVersion().Replace(".", ""));
+                Version verVersion = new Version(getProgrammVersion());
                 // is install new version available
                 if (!serverVersion.Equals(serverUnkown))
                 {
@@ -271,6 +283,9 @@ namespace TalleRa.Automatic_Updates
         /// </summary>
         public void startSchedulerCheckUpdates()
         {
+            // do not interrupt a running update download
+            if (state == UPDATEPROGRAMM)
+                return;
             state = CHECKUPDATES;
             getFileWebClient(ftp_adress, "", f_Version, path);
         }
