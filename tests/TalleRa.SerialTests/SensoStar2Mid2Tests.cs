@@ -42,6 +42,18 @@ namespace TalleRa.Tests
                 SensoStar2Tests.AssertMonths(mv);
                 MidData.AssertTariffs(mv);
             }
+            // die Antwort auf Teil 2 geht verloren: der Wiederholungstimer fragt ihn erneut
+            string[] parts = MidData.FivePartTelegram();
+            using (Rig rig = new Rig(parts.Where((part, i) => i != 1).ToArray()))
+            {
+                SENSOSTAR2_MID_2 meter = rig.Watch(new SENSOSTAR2_MID_2(rig.MBus));
+                meter.ReadMonthValuesTelegram(1);
+                for (int i = 0; i < 200 && rig.Requests().Count < 2; i++) System.Threading.Thread.Sleep(20);
+                rig.Device.Load(parts);
+                var mv = (DD_Meter_V01.MonthValues)rig.EventOf(SENSOSTAR2_MID_2.READMONTHVALUESTELEGRAM, 15000);
+                SensoStar2Tests.AssertMonths(mv);
+                Assert.Equal(6, rig.Requests().Count);
+            }
         }
 
         [Fact]

@@ -627,6 +627,27 @@ namespace TalleRa.Ralbevel_Devices
                             break;
                     }
                     break;
+                case SensoStar2_MID.READMONTHVALUESTELEGRAM:
+                    switch (internal_commuciationState)
+                    {
+                        case SensoStar2_MID.READMONTHVALUESTELEGRAM_2:
+                            tiRetry.Enabled = true;
+                            ReadMonthValuesTelegram2(adress);
+                            break;
+                        case SensoStar2_MID.READMONTHVALUESTELEGRAM_3:
+                            tiRetry.Enabled = true;
+                            ReadMonthValuesTelegram3(adress);
+                            break;
+                        case SensoStar2_MID.READMONTHVALUESTELEGRAM_4:
+                            tiRetry.Enabled = true;
+                            ReadMonthValuesTelegram4(adress);
+                            break;
+                        case SensoStar2_MID.READMONTHVALUESTELEGRAM_5:
+                            tiRetry.Enabled = true;
+                            ReadMonthValuesTelegram5(adress);
+                            break;
+                    }
+                    break;
             }
         }
 

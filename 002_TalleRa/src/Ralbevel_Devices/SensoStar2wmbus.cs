@@ -877,6 +877,27 @@ namespace TalleRa.Ralbevel_Devices
                                 break;
                         }
                         break;
+                    case READMONTHVALUESTELEGRAM:
+                        switch (internal_commuciationState)
+                        {
+                            case READMONTHVALUESTELEGRAM_2:
+                                tiRetry.Enabled = true;
+                                ReadMonthValuesTelegram2(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_3:
+                                tiRetry.Enabled = true;
+                                ReadMonthValuesTelegram3(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_4:
+                                tiRetry.Enabled = true;
+                                ReadMonthValuesTelegram4(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_5:
+                                tiRetry.Enabled = true;
+                                ReadMonthValuesTelegram5(adress);
+                                break;
+                        }
+                        break;
                 }
             }
         }

@@ -1039,6 +1039,27 @@ namespace TalleRa.Ralbevel_Devices
                                 break;
                         }
                         break;
+                    case READMONTHVALUESTELEGRAM:
+                        switch (this.internal_commuciationState)
+                        {
+                            case READMONTHVALUESTELEGRAM_2:
+                                tiRetry.Enabled = true;
+                                this.ReadMonthValuesTelegram2(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_3:
+                                tiRetry.Enabled = true;
+                                this.ReadMonthValuesTelegram3(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_4:
+                                tiRetry.Enabled = true;
+                                this.ReadMonthValuesTelegram4(adress);
+                                break;
+                            case READMONTHVALUESTELEGRAM_5:
+                                tiRetry.Enabled = true;
+                                this.ReadMonthValuesTelegram5(adress);
+                                break;
+                        }
+                        break;
                     default:
                         break;
                 }

@@ -851,6 +851,26 @@ namespace TalleRa.Ralbevel_Devices
                             break;
                     }
                     break;
+                case READMONTHVALUESTELEGRAM:
+                    switch (this.internal_commuciationState)
+                    {
+                        case READMONTHVALUESTELEGRAM_1:
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 0, 5 }); tiRetry.Enabled = true; ReadMonthValuesTelegram(this.adress);
+                            break;
+                        case READMONTHVALUESTELEGRAM_2:
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 1, 5 }); tiRetry.Enabled = true; ReadMonthValuesTelegram2(this.adress);
+                            break;
+                        case READMONTHVALUESTELEGRAM_3:
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 2, 5 }); tiRetry.Enabled = true; ReadMonthValuesTelegram3(this.adress);
+                            break;
+                        case READMONTHVALUESTELEGRAM_4:
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 3, 5 }); tiRetry.Enabled = true; ReadMonthValuesTelegram4(this.adress);
+                            break;
+                        case READMONTHVALUESTELEGRAM_5:
+                            On_eDeviceDataReceived(sender, STEP, new byte[] { 4, 5 }); tiRetry.Enabled = true; ReadMonthValuesTelegram5(this.adress);
+                            break;
+                    }
+                    break;
             }
         }
     }
