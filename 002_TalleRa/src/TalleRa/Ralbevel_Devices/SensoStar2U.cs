@@ -182,7 +182,7 @@ namespace TalleRa.Ralbevel_Devices
                             switch (internal_commuciationState)
                             {
                                 case READMONTHVALUES_1:
-                                    this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true,false,0,9);
+                                    this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true,false,0,8);
                                     this.On_eDeviceDataReceived(sender, STEP,
                                         new byte[2] { (byte)(currentStep), (byte)(endStep) });
                                     ReadMonthValues2(this.adress);
@@ -1193,6 +1193,27 @@ namespace TalleRa.Ralbevel_Devices
                                 new byte[2] { (byte)(6), (byte)(8) });
                             this.tiRetry.Enabled = true;
                             ReadMonthValues7(this.adress);
+                            break;
+                    }
+                    break;
+                case SensoStar2U.READMONTHVALUESTELEGRAM:
+                    switch (internal_commuciationState)
+                    {
+                        case SensoStar2U.READMONTHVALUESTELEGRAM_2:
+                            this.tiRetry.Enabled = true;
+                            this.ReadMonthValuesTelegram2(this.adress);
+                            break;
+                        case SensoStar2U.READMONTHVALUESTELEGRAM_3:
+                            this.tiRetry.Enabled = true;
+                            this.ReadMonthValuesTelegram3(this.adress);
+                            break;
+                        case SensoStar2U.READMONTHVALUESTELEGRAM_4:
+                            this.tiRetry.Enabled = true;
+                            this.ReadMonthValuesTelegram4(this.adress);
+                            break;
+                        case SensoStar2U.READMONTHVALUESTELEGRAM_5:
+                            this.tiRetry.Enabled = true;
+                            this.ReadMonthValuesTelegram5(this.adress);
                             break;
                     }
                     break;
