@@ -102,7 +102,7 @@ namespace TalleRa.Ralbevel_Devices
                             switch (this.internal_commuciationState)
                             {
                                 case SensoStarC.READMONTHVALUES_1:
-                                    this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true, 0, 9);
+                                    this.monthvalues = this.ReadMonthValues_handleanswer(data, this.monthvalues, true, 0, 8);
                                     this.On_eDeviceDataReceived(sender, STEP, new byte[] { (byte)currentStep, (byte)endStep });
 
                                     this.ReadMonthValues2(adress);
