@@ -312,6 +312,8 @@ namespace TalleRa.WMBus.Hardware
             if (this.connectionOK)
             {
                 this.workBuffer = false;
+                if (this.myListenThread.IsAlive && this.myListenThread != Thread.CurrentThread)
+                    this.myListenThread.Join();
                 this.setOMSMode();
                 this.workBuffer = true;
                 this.myListenThread = new Thread(new ThreadStart(this.WorkBuffer));
