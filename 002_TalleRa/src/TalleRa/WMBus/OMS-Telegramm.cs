@@ -450,7 +450,7 @@ namespace TalleRa.WMBus
             this.updateDataContentData();
 
             // kontrolliert ob Telegramm richtig decrypted wurde und gibt im Textfeld "EncryptionState" eine Meldung aus
-            if (this.AES_Verify1.Equals("2F") && this.AES_Verify2.Equals("2F") && this.Encryptionmode.Equals("5"))
+            if ("2F".Equals(this.AES_Verify1) && "2F".Equals(this.AES_Verify2) && this.Encryptionmode.Equals("5"))
             {
                 this.EncryptionState = OMS_Telegramm.decrypted;
                 this.EncryptionStateInt = 2;
