@@ -139,13 +139,16 @@ namespace TalleRa.WMBus {
         private void dataReceived( Object sender, Byte[] data, Int32 calcRSSIType ) {
             _parsePool.WaitOne();
 
-            this.copyDataIntoBuffer( data );
-            this.parseBuffer_light( calcRSSIType );
-
             try {
-                _parsePool.Release();
+                this.copyDataIntoBuffer( data );
+                this.parseBuffer_light( calcRSSIType );
             }
-            catch { }
+            finally {
+                try {
+                    _parsePool.Release();
+                }
+                catch { }
+            }
 
             if ( this.mDataReceived != null )
                 this.mDataReceived( sender, data );
@@ -356,8 +359,10 @@ namespace TalleRa.WMBus {
                 this.parseBuffer_light( calcRSSIType );
                 return;
             }
-            if ( laenge == 0 )
+            if ( laenge == 0 ) {
                 this.buffer.RemoveAt( 0 );
+                if ( this.bufferPosition > 0 ) this.bufferPosition--;
+            }
         }
 
         private Int32 calcBufferPosition( Int32 position ) {
