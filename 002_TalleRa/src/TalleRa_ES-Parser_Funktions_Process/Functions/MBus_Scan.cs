@@ -315,6 +315,10 @@ namespace TalleRa.Functions
                     case LIST_READOUTSECOND:
                         if (devicesScan.Count > 0)
                         {
+                            DeviceData nd = devicesScan[0];
+                            nd.comment = local_languages[1];
+                            eDataLoggerDataReceived(this, DEVICE_READED_NOT_FOUND, nd);
+                            devicesScan.RemoveAt(0);
                             tinextStep.Start();
                         }
                         break;
