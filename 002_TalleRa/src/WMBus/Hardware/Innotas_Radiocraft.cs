@@ -246,6 +246,7 @@ namespace TalleRa.WMBus.Hardware
             }
             serialPort.setReadTimeout(-1);
             serialPort.setDataReceviedEvent(true);
+            serialPort.mDataReceived -= new SerialCommunicator.DataReceived(dataReceived);
             serialPort.mDataReceived += new SerialCommunicator.DataReceived(dataReceived);
             return done;
         }
