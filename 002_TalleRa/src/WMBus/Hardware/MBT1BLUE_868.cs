@@ -111,7 +111,7 @@ namespace TalleRa.WMBus.Hardware
                     }
 
                     //the length field has to fit the received data
-                    if (bTelegram[0] < 11 || bTelegram[0] > bTelegram.Length)
+                    if (bTelegram[0] < 11 || bTelegram[0] >= bTelegram.Length)
                     {
                         continue;
                     }
@@ -148,7 +148,7 @@ namespace TalleRa.WMBus.Hardware
             //take comport from primary address: (e.g. M1 => COM1)
 
             String[] addr_str = port.Split('M');
-            this.comPort = Int32.Parse(addr_str[1]);
+            this.comPort = Int32.Parse(addr_str[addr_str.Length - 1]);
             this.mbReceiver.CurrentCOMPort = this.comPort;
         }
 
@@ -160,7 +160,7 @@ namespace TalleRa.WMBus.Hardware
             //all ports similar to that: MBT1BLUE_868:MBT1BLUE_868_M1
             //take comport from primary address: (e.g. M1 => COM1)
             String[] addr_str = comport.Split('M');
-            this.comPort = Int32.Parse(addr_str[1]);
+            this.comPort = Int32.Parse(addr_str[addr_str.Length - 1]);
 
             this.mbReceiver.CurrentCOMPort = this.comPort;
             this.mbReceiver.ReadParameter();
