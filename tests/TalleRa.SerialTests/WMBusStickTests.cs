@@ -116,6 +116,7 @@ namespace TalleRa.Tests
                 WMBus_Function wm = Function(rig, 2, received);
                 Assert.True(wm.openConnection(rig.Port));
                 wm.setMode(MUC.T2_MODE);
+                Assert.True(wm.openConnection(rig.Port)); // erneut verbinden, der Port ist nach dem Senden offen
                 Thread.Sleep(300);
                 rig.Device.Send(Hex(Telegram(Plain) + " " + Telegram(Plain, "30")));
                 WaitFor(rig, received, 2);

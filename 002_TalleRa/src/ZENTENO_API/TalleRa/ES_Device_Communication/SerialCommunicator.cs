@@ -86,8 +86,9 @@ namespace TalleRa.ES_Device_Communication
 
         public byte[] Read(int offset, int count)
         {
-            byte[] b = new byte[count];
-            serialPort.Read(b, offset, count);
+            byte[] b = new byte[offset + count];
+            int read = 0;
+            while (read < count) read += serialPort.Read(b, offset + read, count - read);
             return b;
         }
 
@@ -292,6 +293,7 @@ namespace TalleRa.ES_Device_Communication
                         }
                         else
                         {
+                            if (!IsCOMPortOpen()) openCOMPort();
                             serialPort.DiscardInBuffer();
                             serialPort.DiscardOutBuffer();
                             System.Threading.Thread.Sleep(200);
@@ -334,7 +336,7 @@ namespace TalleRa.ES_Device_Communication
         public void setCOMPort(string port)
         {
             string[] sub = port.Split('M');
-            if (COMPortAlwaysOpen) closeCOMPort();
+            if (serialPort.IsOpen) closeCOMPort();
             switch (CommunicationMode)
             {
                 case SERIAL:
