@@ -166,19 +166,13 @@ namespace TalleRa.Ralbevel_Devices
                             {
                                 case READIMPULSSETTINGS_1:
                                     this.impulssettings = ReadImpulssettings_handleanswer(data);
-                                    object currentStepSender = sender;
-                                    int currentState = STEP;
-                                    var stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadImpulsInputSettings_1(adress);
                                     break;
                                 case READIMPULSSETTINGS_2:
                                     this.impulssettings.impulsregister1 = ReadRegister_handleanswer(data);
 
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
 
                                     ReadImpulsInputSettings_2(adress);
                                     break;
@@ -186,10 +180,7 @@ namespace TalleRa.Ralbevel_Devices
                                     this.impulssettings.impulsregister2 = ReadRegister_handleanswer(data);
                                     On_eDeviceDataReceived(sender, this.communicationState, impulssettings);
 
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
 
                                     this.communicationState = 0;
                                     break;
@@ -206,59 +197,38 @@ namespace TalleRa.Ralbevel_Devices
                             {
                                 case READMONTHVALUES_1:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, false, 0, 8);
-                                    object currentStepSender = sender;
-                                    int currentState = STEP;
-                                    var stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
 
                                     ReadMonthValues2(adress);
                                     break;
                                 case READMONTHVALUES_2:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, false, 8, 18);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadMonthValues3(adress);
                                     break;
                                 case READMONTHVALUES_3:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, true, true, 0, 7);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadMonthValues4(adress);
                                     break;
                                 case READMONTHVALUES_4:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, true, 7, 16);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadMonthValues5(adress);
                                     break;
                                 case READMONTHVALUES_5:
                                     monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, true, 16, 18);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadMonthValues6(adress);
                                     break;
                                 case READMONTHVALUES_6:
                                     monthvalues = ReadMonthValues_PutInCurrentUnits_handleanswer(data, monthvalues, 0);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     ReadMonthValues7(adress);
                                     break;
                                 case READMONTHVALUES_7:
                                     monthvalues = ReadMonthValues_PutInCurrentUnits_handleanswer(data, monthvalues, 1);
-                                    currentStepSender = sender;
-                                    currentState = STEP;
-                                    stepData = new byte[2] { (byte)this.currentStep, (byte)this.endStep };
-                                    On_eDeviceDataReceived(currentStepSender, currentState, stepData);
+                                    On_eDeviceDataReceived(sender, STEP, new byte[2] { (byte)this.currentStep, (byte)this.endStep });
                                     On_eDeviceDataReceived(sender, this.communicationState, monthvalues); this.communicationState = 0;
                                     break;
                             }
