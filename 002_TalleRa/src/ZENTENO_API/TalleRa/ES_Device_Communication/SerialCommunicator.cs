@@ -229,7 +229,7 @@ namespace TalleRa.ES_Device_Communication
                                     serialPort.Write(data, 0, data.Length);
                                     erg = true;
                                 }
-                                catch (Exception ex) { string message = ex.Message; erg = false; }
+                                catch { erg = false; }
                             }
                         }
                         else
@@ -247,7 +247,7 @@ namespace TalleRa.ES_Device_Communication
                                 serialPort.Write(data, 0, data.Length);
                                 erg = true;
                             }
-                            catch (Exception ex) { string message = ex.Message; erg = false; }
+                            catch { erg = false; }
                         }
                         break;
                     }
@@ -288,7 +288,7 @@ namespace TalleRa.ES_Device_Communication
                                     serialPort.Write(data);
                                     erg = true;
                                 }
-                                catch (Exception ex) { string message = ex.Message; erg = false; }
+                                catch { erg = false; }
                             }
                         }
                         else
@@ -302,7 +302,7 @@ namespace TalleRa.ES_Device_Communication
                                 serialPort.Write(data);
                                 erg = true;
                             }
-                            catch (Exception ex) { string message = ex.Message; erg = false; }
+                            catch { erg = false; }
                         }
                         break;
                     }
