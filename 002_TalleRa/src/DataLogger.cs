@@ -218,7 +218,7 @@ namespace TalleRa.Functions
             }
             switch (communicationState)
             {
-                case 1006:
+                case Generation1.READOUTDEVICE:
                     handle_REQUD2((Datensatz_Objects)data);
                     communicationStateInternal = DEFAULT;
                     this.eDataLoggerDataReceived(this, UPDATE_HEADER, dLoggerHead);

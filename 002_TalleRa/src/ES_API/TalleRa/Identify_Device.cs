@@ -158,7 +158,7 @@ namespace TalleRa.Functions
                 return;
             }
 
-            if (communicationState == 1099)
+            if (communicationState == Generation1.STEP)
             {
                 return;
             }
@@ -172,7 +172,7 @@ namespace TalleRa.Functions
             {
                 switch (communicationState)
                 {
-                    case 3006:
+                    case Generation3.READDEVICEINFO:
                         internal_state = INIT;
                         fire_eDeviceDetected_Event(state, currentDeviceResult,new object());
                         break;
@@ -225,11 +225,11 @@ namespace TalleRa.Functions
             {        
                 switch (communicationState)
                 {
-                    case 1006:
+                    case Generation1.READOUTDEVICE:
                         analyseREQUD2_Answer((Datensatz_Objects)data);
                         break;
 
-                    case 3006:
+                    case Generation3.READDEVICEINFO:
                         analyseDeviceInfo_Answer((Ralbevel_Devices.DeviceDefinitions.DD_Meter_V01.DeviceInfo)data);
                         break;
                 }                
