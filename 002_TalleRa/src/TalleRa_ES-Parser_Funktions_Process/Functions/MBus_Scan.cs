@@ -117,20 +117,20 @@ namespace TalleRa.Functions
         };
 
         private const int DEFAULT = 0; //Keine Aktion
-        private const int SCANPRIMARY = 1; //Prim√§rscan
-        private const int SCANSECONDARY = 2; //Sekund√§rscan
-        private const int READOUTSECONDARY = 3; //register auslesen von sekund√§rscan
+        private const int SCANPRIMARY = 1; //Primärscan
+        private const int SCANSECONDARY = 2; //Sekundärscan
+        private const int READOUTSECONDARY = 3; //register auslesen von sekundärscan
         private const int LIST_READOUTPRIMARY = 4;//register von geraeten in liste aus primaerscan
         private const int LIST_READOUTSECOND = 5; //register von geraete in liste aus sekundaerscan
 
-        public const int DEVICE_FOUND = 100; //callback welches signalisiert, dass ein neues Ger√§t gefunden wurde
-        public const int UPDATE_LOG = 101; //callback welches signalisiert, dass sich der aktuell ausgef√ºhrte schritt ge√§ndert hat
-        public const int PRIM_SCAN_STOPPED = 102; //callback welches signalisiert, dass der prim√§rtscan gestoppt wurde
-        public const int SECOND_SCAN_STOPPED = 103; //callback welches signalisiert, dass der sekund√§rscan gestoppt wurde
+        public const int DEVICE_FOUND = 100; //callback welches signalisiert, dass ein neues Gerät gefunden wurde
+        public const int UPDATE_LOG = 101; //callback welches signalisiert, dass sich der aktuell ausgeführte schritt geändert hat
+        public const int PRIM_SCAN_STOPPED = 102; //callback welches signalisiert, dass der primärtscan gestoppt wurde
+        public const int SECOND_SCAN_STOPPED = 103; //callback welches signalisiert, dass der sekundärscan gestoppt wurde
         public const int DEVICE_READED = 104;// callback signalisiert das geraet ausgelesen wurde
         public const int DEVICE_READED_NOT_FOUND = 105;
         public const int LIST_READOUTFINISH = 106;
-        public const int STEP = 1099; //Callback wie viele Schritte gemacht werden m√ºssen
+        public const int STEP = 1099; //Callback wie viele Schritte gemacht werden müssen
 
         private const int DEFAULT_WAIT_TIME = 3 * 1500; //4500 default antwortzeit
 
