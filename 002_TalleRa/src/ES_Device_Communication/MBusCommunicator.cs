@@ -699,7 +699,7 @@ namespace TalleRa.ES_Device_Communication
         public bool SetBaudrate(byte PbAdress, ushort PnBaud)
         {
             object[] param = new object[] { PbAdress, PnBaud };
-            if (doSlaveSelect((System.Reflection.MethodBase)System.Reflection.MethodBase.GetCurrentMethod(), param))
+            if (doSlaveSelect(System.Reflection.MethodBase.GetCurrentMethod(), param))
             {
                 byte[] bDaten;
                 bDaten = new byte[9];

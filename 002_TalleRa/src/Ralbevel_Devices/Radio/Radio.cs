@@ -622,9 +622,9 @@ namespace TalleRa.Ralbevel_Devices.Radio
                 int ki32arraylenght = 16;
                 radioParameter.AESSchluessel = new byte[ki32arraylenght];
                 radioParameter.RalbevelModi = (UInt16)(data[b++] + (data[b++] << 8));
-                radioParameter.RadioMode = (Byte)data[b++];
-                radioParameter.RadioChannel = (Byte)data[b++];
-                radioParameter.PowerMode = (Byte)data[b++];
+                radioParameter.RadioMode = data[b++];
+                radioParameter.RadioChannel = data[b++];
+                radioParameter.PowerMode = data[b++];
                 radioParameter.IntervalSendRadioTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++] << 24));
                 radioParameter.IntervalreadMbusTelegram = (UInt32)((data[b++]) + (data[b++] << 8) + (data[b++] << 16) + (data[b++] << 24));
                 radioParameter.enableAES = Convert.ToBoolean(data[b++]);
@@ -652,21 +652,21 @@ namespace TalleRa.Ralbevel_Devices.Radio
                 // Die Datenstruktur vom Gerät umwandeln in die Eigenschaften der Umwandlungsklasse 
                 RadioParameterData radioParameter = new RadioParameterData();
                 radioParameter.u128HfAESKey = new byte[16];
-                radioParameter.u8HfInfoConfigByte = (Byte)data[b++];
-                radioParameter.u8HfOnOffTime = (Byte)data[b++];
-                radioParameter.u8HfWeekOnOff = (Byte)data[b++];
+                radioParameter.u8HfInfoConfigByte = data[b++];
+                radioParameter.u8HfOnOffTime = data[b++];
+                radioParameter.u8HfWeekOnOff = data[b++];
                 radioParameter.u16HfRapidSlowWeeks = (UInt16)(data[b++] + (data[b++] << 8));
                 radioParameter.u16HfInterval = (UInt16)(data[b++] + (data[b++] << 8));
-                radioParameter.u8HfControl = (byte)data[b++];
-                radioParameter.u8HfRadioMode = (Byte)data[b++];
+                radioParameter.u8HfControl = data[b++];
+                radioParameter.u8HfRadioMode = data[b++];
                 radioParameter.u16HfStartDate = (UInt16)(data[b++] + (data[b++] << 8));
 
                 for (byte i = 0; i < 16; i++)
                 {
-                    radioParameter.u128HfAESKey[i] = (Byte)data[b++];
+                    radioParameter.u128HfAESKey[i] = data[b++];
                 }
-                radioParameter.u8HfPowerFrequency = (Byte)data[b++];
-                radioParameter.u8HfTelegramsPerDay = (Byte)data[b++];
+                radioParameter.u8HfPowerFrequency = data[b++];
+                radioParameter.u8HfTelegramsPerDay = data[b++];
                 radioParameter.u16HfReceiveOnTime = (UInt16)(data[b++] + (data[b++] << 8));
                 radioParameter.u32HfStochastic = (UInt32)((UInt32)(data[b++] + (data[b++] << 8) + (data[b++] << 16)) + ((UInt32)data[b++] << 24));
                 return radioParameter;
@@ -679,18 +679,18 @@ namespace TalleRa.Ralbevel_Devices.Radio
                 // Die Datenstruktur vom Gerät umwandeln in die Eigenschaften der Umwandlungsklasse 
                 RadioParameterData radioParameter = new RadioParameterData();
                 radioParameter.u128HfAESKey = new byte[16];
-                radioParameter.u8HfOnOffTime = (Byte)data[b++];
-                radioParameter.u8HfWeekOnOff = (Byte)data[b++];
+                radioParameter.u8HfOnOffTime = data[b++];
+                radioParameter.u8HfWeekOnOff = data[b++];
                 radioParameter.u16HfRapidSlowWeeks = (UInt16)(data[b++] + (data[b++] << 8));
                 radioParameter.u16HfInterval = (UInt16)(data[b++] + (data[b++] << 8));
-                radioParameter.u8HfControl = (byte)data[b++];
-                radioParameter.u8HfRadioMode = (byte)data[b++];
+                radioParameter.u8HfControl = data[b++];
+                radioParameter.u8HfRadioMode = data[b++];
                 radioParameter.u16HfStartDate = (UInt16)(data[b++] + (data[b++] << 8));
                 for (byte i = 0; i < 16; i++)
                 {
-                    radioParameter.u128HfAESKey[i] = (byte)data[b++];
+                    radioParameter.u128HfAESKey[i] = data[b++];
                 }
-                radioParameter.u8HfPowerFrequency = (byte)data[b++];
+                radioParameter.u8HfPowerFrequency = data[b++];
                 return radioParameter;
             }
         #endregion

@@ -591,7 +591,7 @@ namespace TalleRa.Ralbevel_Devices
             calData.n_ref_man_x_v_cal_man = data[counter++] + (data[counter++] << 8) + (data[counter++] << 16) + (data[counter++] << 24);
             calData.o_cal_man = (short)(data[counter++] + (data[counter++] << 8));
             calData.o_cal_exp_minus_v_cal_exp = (sbyte)data[counter++];
-            calData.sif_offset = (byte)data[counter++];
+            calData.sif_offset = data[counter++];
             calData.kf_rl_man0 = (short)(data[counter++] + (data[counter++] << 8));
             calData.kf_rl_man1 = (short)(data[counter++] + (data[counter++] << 8));
             calData.kf_rl_man2 = (short)(data[counter++] + (data[counter++] << 8));
@@ -616,10 +616,10 @@ namespace TalleRa.Ralbevel_Devices
             calData.kf_vl_exp3 = (sbyte)data[counter++];
             calData.kf_vl_exp4 = (sbyte)data[counter++];
             calData.kf_vl_exp5 = (sbyte)data[counter++];
-            calData.NLCDVolume = (byte)data[counter++];
-            calData.NLCDEnergy = (byte)data[counter++];
-            calData.NLCDFlow = (byte)data[counter++];
-            calData.NLCDPower = (byte)data[counter++];
+            calData.NLCDVolume = data[counter++];
+            calData.NLCDEnergy = data[counter++];
+            calData.NLCDFlow = data[counter++];
+            calData.NLCDPower = data[counter++];
             calData.DLCDVolume = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.DLCDEnergy = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.DLCDFlow = (ushort)(data[counter++] + (data[counter++] << 8));
@@ -634,7 +634,7 @@ namespace TalleRa.Ralbevel_Devices
             calData.IconsPower = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.IWRT_Man = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.IWRT_Exp = (sbyte)data[counter++];
-            calData.TWake = (byte)data[counter++];
+            calData.TWake = data[counter++];
 
             return calData;
         }
@@ -644,13 +644,13 @@ namespace TalleRa.Ralbevel_Devices
             DD_SS2.DeviceData2 calData = new DD_SS2.DeviceData2();
 
             calData.SerialNo = (uint)(data[counter++] + (data[counter++] << 8) + (data[counter++] << 16) + (data[counter++] << 24));
-            calData.TWake_Calibration = (byte)data[counter++];
-            calData.LCD_Opto_Reset = (byte)data[counter++];
+            calData.TWake_Calibration = data[counter++];
+            calData.LCD_Opto_Reset = data[counter++];
             calData.PulseDevider = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.Config = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.MinimumDT = (ushort)(data[counter++] + (data[counter++] << 8));
             calData.SIFStartLevel = (ushort)(data[counter++] + (data[counter++] << 8));
-            calData.OptoCredit = (byte)data[counter++];
+            calData.OptoCredit = data[counter++];
 
             return calData;
         }
@@ -662,25 +662,25 @@ namespace TalleRa.Ralbevel_Devices
             byte counter = 0;
 
             devPar.OptoPurse = (ushort)(data[counter++] + (data[counter++] << 8));
-            devPar.MBu_Adress = (byte)data[counter++];
-            devPar.Config_RAM = (byte)data[counter++];
+            devPar.MBu_Adress = data[counter++];
+            devPar.Config_RAM = data[counter++];
             devPar.NextBillingDate = (short)(data[counter++] + (data[counter++] << 8));
-            devPar.IdentificationNumber[0] = (byte)data[counter++];
-            devPar.IdentificationNumber[1] = (byte)data[counter++];
-            devPar.IdentificationNumber[2] = (byte)data[counter++];
-            devPar.IdentificationNumber[3] = (byte)data[counter++];            
-            devPar.ManufacturerCode[0] = (byte)data[counter++];
-            devPar.ManufacturerCode[1] = (byte)data[counter++];
-            devPar.MeterVersionNumber = (byte)data[counter++];
-            devPar.MediumCode = (byte)data[counter++];
-            devPar.TAR_Option1 = (byte)data[counter++];
-            devPar.TAR_Option2 = (byte)data[counter++];
+            devPar.IdentificationNumber[0] = data[counter++];
+            devPar.IdentificationNumber[1] = data[counter++];
+            devPar.IdentificationNumber[2] = data[counter++];
+            devPar.IdentificationNumber[3] = data[counter++];            
+            devPar.ManufacturerCode[0] = data[counter++];
+            devPar.ManufacturerCode[1] = data[counter++];
+            devPar.MeterVersionNumber = data[counter++];
+            devPar.MediumCode = data[counter++];
+            devPar.TAR_Option1 = data[counter++];
+            devPar.TAR_Option2 = data[counter++];
             devPar.TAR_Level1 = (ushort)(data[counter++] + (data[counter++] << 8));
             devPar.TAR_Level2 = (ushort)(data[counter++] + (data[counter++] << 8));
-            devPar.IMP_IWRT1 = (byte)data[counter++];
-            devPar.IMP_Unit1 = (byte)data[counter++];
-            devPar.IMP_IWRT2 = (byte)data[counter++];
-            devPar.IMP_Unit2 = (byte)data[counter++];
+            devPar.IMP_IWRT1 = data[counter++];
+            devPar.IMP_Unit1 = data[counter++];
+            devPar.IMP_IWRT2 = data[counter++];
+            devPar.IMP_Unit2 = data[counter++];
 
             if (fixDeviceParameter)
             {

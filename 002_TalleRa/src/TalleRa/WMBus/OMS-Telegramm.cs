@@ -1213,7 +1213,7 @@ namespace TalleRa.WMBus
                 // ab hier beginnt die Nutzdatenkodierung
                 beginRead = dataStartPosition + 3;
                 startRead = (byte)(data.Length - 1);
-                this.LF_Field = (byte)data[dataStartPosition];
+                this.LF_Field = data[dataStartPosition];
 
                 if (this.Encryptionmode.Equals("0"))
                 {

@@ -146,7 +146,7 @@ namespace TalleRa.Ralbevel_Devices
                                 break;
 
                             case READMONTHVALUES_3:
-                                Log_NextPosition = (byte)data[84];
+                                Log_NextPosition = data[84];
                                 monthvalues = ReadMonthValues_handleanswer(data, monthvalues, false, false, 18, 24);
 
                                 On_eDeviceDataReceived(sender, STEP, new byte[] { 3, 8 });
@@ -229,7 +229,7 @@ namespace TalleRa.Ralbevel_Devices
                                 break;
 
                             case READMONTHVALUESTELEGRAM_3:
-                                Log_NextPosition = (byte)data[84];
+                                Log_NextPosition = data[84];
                                 monthvalues = ReadMonthValuesTelegram_handleanswer(data, monthvalues, 2);
 
                                 On_eDeviceDataReceived(sender, STEP, new byte[] { 3, 6 });
