@@ -179,9 +179,12 @@ namespace TalleRa.Tests
                 Assert.True(stick.openConnection(rig.Port));
                 Thread.Sleep(300);
                 rig.Device.Send(Hex("11 22 33"));
-                for (int i = 0; i < 200; i++) { lock (chunks) if (chunks.SelectMany(c => c).Count() >= 3) break; Thread.Sleep(20); }
+                Thread.Sleep(300);
+                // Laengenbyte 0x3E ausserhalb von setMode: ein Telegramm, keine Bestaetigung
+                rig.Device.Send(Hex("3E 44 55"));
+                for (int i = 0; i < 200; i++) { lock (chunks) if (chunks.SelectMany(c => c).Count() >= 6) break; Thread.Sleep(20); }
                 stick.closeConnection();
-                lock (chunks) Assert.Equal(Hex("11 22 33"), chunks.SelectMany(c => c).ToArray());
+                lock (chunks) Assert.Equal(Hex("11 22 33 3E 44 55"), chunks.SelectMany(c => c).ToArray());
             }
         }
     }

@@ -121,7 +121,7 @@ namespace TalleRa.WMBus.Hardware
             if (data.Length > 0)
             {
                 byte firstPack = data[0];
-                if (firstPack == 0x3e)
+                if (firstPack == 0x3e && communicationState != 0 && setModeSteps <= maxModeSteps)
                 {
                     ti_timeOut.Stop();
                     ti_nextStep.Start();
